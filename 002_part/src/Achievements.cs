@@ -1,0 +1,19 @@
+public enum Achievements
+{
+	TheHero,
+	StartCapital,
+	Bloodmoney,
+	TheTreasurer,
+	ThePeoplesHero,
+	TheLegend,
+	TheUnbeatable,
+	TheJudge,
+	TheSpecialist,
+	WeaponMaster,
+	TheCollector,
+	MonsterHunter,
+	Lieutenant,
+	Captain,
+	Defender,
+	None
+}

@@ -1,0 +1,10 @@
+public enum CreepType 
+{ 
+	Beholder, 
+	Greif, 
+	Huge, 
+	Small, 
+	Standard, 
+	Tiny, 
+	Tough
+}

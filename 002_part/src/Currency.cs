@@ -1,0 +1,4 @@
+public enum Currency{
+	XP,
+	VP
+}

@@ -1,0 +1,8 @@
+public enum DamageType
+{
+Standard,
+Magic,
+Healing,
+Poison,
+MagicSpecial
+}

@@ -1,0 +1,7 @@
+public enum DifficultyLevels
+{
+	Easy,
+	Medium,
+	Hard,
+	Endless
+}

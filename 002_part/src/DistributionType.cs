@@ -1,0 +1,7 @@
+public enum DistributionType
+{
+	Android,
+	IOS,
+	IOSLite,
+	FBDemo
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GUITextMatSwitcher : MonoBehaviour
+{
+	public Material[] materials;
+	
+	public void SwitchTo(int mat)
+	{
+		guiText.material = materials[mat];
+	}
+}

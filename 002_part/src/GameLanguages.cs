@@ -1,0 +1,5 @@
+public enum GameLanguages
+{
+	ENGLISH,
+	GERMAN
+}

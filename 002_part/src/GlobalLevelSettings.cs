@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class GlobalLevelSettings
+{
+	public static readonly float honorPointsLifetime = 3;
+}

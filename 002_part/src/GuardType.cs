@@ -1,0 +1,10 @@
+public enum GuardType
+{ 
+	Mercenary , 
+	Musketeer, 
+	Dwarf, 
+	Tank, 
+	Mage, 
+	Assassin,
+	None
+}

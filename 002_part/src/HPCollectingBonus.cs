@@ -1,0 +1,6 @@
+public enum HPCollectingBonus
+{
+Lifetime,
+Chance,
+Value
+}

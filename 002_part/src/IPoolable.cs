@@ -1,0 +1,5 @@
+public interface IPoolable
+{
+	void Activate();
+	void Release();
+}

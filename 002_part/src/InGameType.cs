@@ -1,0 +1,5 @@
+public enum InGameType 
+{
+	XPDrop,
+	VPDrop
+}

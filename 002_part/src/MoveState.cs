@@ -1,0 +1,1 @@
+public enum MoveState { Patrol, MoveToPoint, MoveToUnit, MoveToPosition, FollowPath, Stopped}

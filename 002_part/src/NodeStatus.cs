@@ -1,0 +1,6 @@
+public enum NodeStatus
+{
+Open,
+Closed,
+Unvisited
+}

@@ -1,0 +1,8 @@
+public enum PivotPosition
+{
+	Center,
+	Bottom,
+	BottomLeft,
+	BottomCenter,
+	CenterLeft,
+}

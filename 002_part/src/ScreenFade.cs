@@ -1,0 +1,58 @@
+using UnityEngine;
+using System.Collections;
+
+public class ScreenFade : MonoBehaviour
+{
+    private enum Fade
+    {
+        In,
+        Out
+    }
+
+    public float fadeTime = 1.0f;
+    public float showTime = 3.0f;
+    public Color color = Color.black;
+
+    void Start()
+    {
+        StartCoroutine(FadeInOut());
+    }
+
+    void Update() { }
+
+    private IEnumerator FadeInOut()
+    {
+        FadeColor(color, fadeTime, Fade.In);
+        yield return new WaitForSeconds(showTime);
+        FadeColor(color, fadeTime, Fade.Out);
+    }
+
+    private void FadeColor(Color color, float timer, Fade fadeType)
+    {
+        float alpha, opacity, rate;
+        float normalizedTime = 0;
+
+        if (fadeType == Fade.In)
+        {
+            alpha = 0;
+            opacity = 1;
+        }
+        else
+        {
+            alpha = 1;
+            opacity = 0;
+        }
+
+        rate = 1.0f / timer;
+
+        while (normalizedTime < 1)
+        {
+            normalizedTime += rate * Time.deltaTime;
+
+            float c = color.a;
+
+            Debug.Log("I got here" + c + rate + timer + normalizedTime);
+            c = Mathf.Lerp(alpha, opacity, normalizedTime) * 0.5f;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+public enum ShopItemType
+{
+	Item,
+	Weapon,
+	Skill,
+	WorldUpgrade
+}

@@ -1,0 +1,11 @@
+using System;
+
+public static class ShopRules {
+  public static int numSkillUpgrades = 12;
+
+  public enum SkillUpgrades{
+    Damage,
+    Life,
+    Range
+  }
+}

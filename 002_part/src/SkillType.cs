@@ -1,0 +1,6 @@
+public enum SkillType
+{
+Survivability,
+Range,
+Damage
+}

@@ -1,0 +1,14 @@
+public enum SkillsColName
+{
+SkillType,
+Radius,
+Attack,
+Defense,
+Hitpoints,
+AttackTime,
+CriticalHitChance,
+SlowDuration,
+SlowRate,
+SlowChance,
+ChanceOfDrop
+}

@@ -1,0 +1,25 @@
+public enum SoundName
+{
+	Idle,
+	Run,
+	Patrol,
+	Attack,
+	SpecialAttack,
+	Die,
+	Upgrade,
+	Klick,
+	Logo,
+	Title,
+	SwordClash,
+	Curtain,
+	IronHammer,
+	Battle,
+	Horn,
+	Creepspawn,
+	Wind,
+	BattleCry, 
+	Coins,
+    Exit,
+	Cheer,
+	Scream
+}

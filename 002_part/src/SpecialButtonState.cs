@@ -1,0 +1,8 @@
+public enum SpecialButtonState
+{
+	Hidden,
+	Active,
+	Charged,
+	Charging,
+	Ready
+}

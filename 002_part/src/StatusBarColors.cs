@@ -1,0 +1,6 @@
+public enum StatusBarColors
+{
+	red,
+	green,
+	blue
+}

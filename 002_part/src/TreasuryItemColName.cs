@@ -1,0 +1,12 @@
+public enum TreasuryItemColName
+{
+	ProductID, 
+	TreasuryType, 
+	VP, 
+	XP, 
+	Price,
+	UVx, 
+	UVy, 
+	UVw, 
+	UVh
+}

@@ -1,0 +1,8 @@
+public enum TreasuryType
+{
+	VPBonus, 
+	XPBonus, 
+	VPDelete, 
+	VPToXP,
+    NoAd
+}

@@ -1,0 +1,6 @@
+public enum UnitCreationMode
+{
+	Create,
+	Upgrade,
+	ReCreate
+}

@@ -1,0 +1,8 @@
+public enum UnitItemType
+{
+	SpecialAttack,
+	EliteUnit,
+	MobileInfantry,
+	ResetXP,
+	Resurrection
+}

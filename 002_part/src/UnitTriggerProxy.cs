@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UnitTriggerProxy : MonoBehaviour
+{
+	public Unit unit;
+	
+	private void Start()
+	{
+		unit = transform.parent.parent.GetComponent<Unit>();	
+	}
+}

@@ -1,0 +1,8 @@
+public enum UpgradeLevels
+{
+	Damage,
+	Range,
+	Health,
+	Armor,
+	GoldGain
+}

@@ -1,0 +1,5 @@
+public enum WaypointType
+{
+	Waypoint,
+	TowerSlot
+}

@@ -1,0 +1,10 @@
+public enum WorldUpgradeType
+{
+XPBonus, 
+XPVPLifetime, 
+XPDrop, 
+XPVPAutoCollect,
+EndlessMode,
+HPBase,
+SecondChance,
+}

@@ -71,7 +71,7 @@ public class HonorPointDrop : APoolable
 		StopAllCoroutines();
 		
 		// add honor or VP points
-		if (price.currency == Currency.HonorPoints)
+		if (price.currency == Currency.XP)
 		{
 			FinalScore.Instance.xpCollected += price.amount;
 		}
@@ -119,7 +119,7 @@ public class HonorPointDrop : APoolable
 	void SetUVs()
 	{
 		Rect uv;
-		if(price.currency == Currency.HonorPoints)
+		if(price.currency == Currency.XP)
 		{
 			int index;
 			if(price.amount <= 20)

@@ -1,14 +1,11 @@
 using System;
-using GalrezoTools;
-using GalrezoTools.UserProfiles;
-using TapjoyWrapper;
 using UnityEngine;
 
 public class MapMenuController:AXMenuActionListener
 {
 	public GameObject difficultyMenu, firstMenu, story;
 	public Vector2 bannerPosition;
-	public PivotPosition bannerPivot;
+	public TapjoyWrapper.PivotPosition bannerPivot;
 	public UserProfile profile;
 	
 	private GameObject currentMenu;
@@ -24,7 +21,7 @@ public class MapMenuController:AXMenuActionListener
 		ActivateLevels();
 		
 		if(!profile.isPremiumUser)
-			GetComponent<TapjoyWrapper.TapjoyWrapper>().
+			GetComponent<TapjoyWrapper>().
 				SetBannerAdPosition(bannerPosition,bannerPivot,true);
 	}
 	

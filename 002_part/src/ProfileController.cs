@@ -1,6 +1,4 @@
 using UnityEngine;
-using GalrezoTools.UserProfiles;
-using TapjoyWrapper;
 
 public class ProfileController : AXMenuActionListener
 {
@@ -8,7 +6,7 @@ public class ProfileController : AXMenuActionListener
 	public UserProfile profile;
 
 	public Vector2 bannerPosition;
-	public PivotPosition bannerPivot;
+	public TapjoyWrapper.PivotPosition bannerPivot;
 
 	void Start()
 	{
@@ -16,7 +14,7 @@ public class ProfileController : AXMenuActionListener
 			profile=GameDataManager.Instance.userProfile;
 		FillFields();
 		if(!profile.isPremiumUser)
-			GetComponent<TapjoyWrapper.TapjoyWrapper>().
+			GetComponent<TapjoyWrapper>().
 				SetBannerAdPosition(bannerPosition,bannerPivot,true);
 	}
 

@@ -65,7 +65,7 @@ public partial class ShopController : AXMenuActionListener
     void HandlePurchaseCompleted (object sender, PurchaseStateInfo e)
     {
         waitPopup.SetActiveRecursively(false);
-        if (e.purchaseState != PurchaseState.Purchased)
+        if (e.purchaseState != BillingWrapper.PurchaseState.PURCHASED)
         {
             Debug.LogWarning("Purchase failed!");
         }
@@ -566,7 +566,7 @@ public partial class ShopController : AXMenuActionListener
                 profile.worldUpgrades[(int)values.worldUpgradeType] = values.level;
             }
         }
-        else if (item.type == ShopItemType.UnitItem)
+        else if (item.type == ShopItemType.Item)
         {
             UnitItem unitItem = item as UnitItem;
             if (unitItem.itemType == UnitItemType.ResetXP)

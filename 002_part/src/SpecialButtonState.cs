@@ -1,6 +1,6 @@
 public enum SpecialButtonState
 {
-	Hidden,
+	Disabled,
 	Active,
 	Charged,
 	Charging,

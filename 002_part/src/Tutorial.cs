@@ -86,7 +86,7 @@ public class Tutorial : MonoBehaviour
 
         foreach (int type in Enum.GetValues(typeof(GuardType)))
         {
-            if (type != (int)GuardType.Musketeer && type != (int)GuardType.Spearman)
+            if (type != (int)GuardType.Musketeer && type != (int)GuardType.Mercenary)
             {
                 factory.canBuildUnit[type] = false;
             }

@@ -32,7 +32,7 @@ public class UserProfile
     public int highScore = 0;
     public int endlessHighscore = 0;
     public int currentLevel = 0;
-    public DifficultyLevels currentDifficulty = DifficultyLevels.EASY;
+    public DifficultyLevels currentDifficulty = DifficultyLevels.Easy;
 
     public bool[] achievements = new bool[Enum.GetValues(typeof(Achievements)).Length-1];
     #endregion basic vars
@@ -174,7 +174,7 @@ public class UserProfile
     {
         get
         {
-            return worldUpgrades[(int)WorldUpgradeType.AutoCollect] >= 0;
+            return worldUpgrades[(int)WorldUpgradeType.XPVPAutoCollect] >= 0;
         }
     }
 	public bool UnlockedEndlessMode{

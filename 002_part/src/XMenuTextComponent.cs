@@ -267,7 +267,7 @@ public class XMenuTextComponent : MonoBehaviour
 	
 	private void SetText()
 	{
-		if ( dictKey != DictKey.none ) 
+		if ( dictKey != DictKey.None ) 
 		{
 			//read a single line if line is set
 			if ( line > -1 ) 
@@ -310,7 +310,7 @@ public class XMenuTextComponent : MonoBehaviour
 
 	void HandleGameDictionaryLanguageChanged (object sender, EventArgs e)
 	{
-		if ( dictKey != DictKey.none ) 
+		if ( dictKey != DictKey.None ) 
 		{
 			SetText();
 		}
@@ -322,7 +322,7 @@ public class XMenuTextComponent : MonoBehaviour
 	/// </summary>
 	public void ChangeLanguage()
 	{
-		if ( dictKey != DictKey.none )
+		if ( dictKey != DictKey.None )
 		{
 			Text = GameDictionary.GetKey( dictKey );
 		}

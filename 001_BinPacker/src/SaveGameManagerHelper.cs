@@ -1,0 +1,17 @@
+using UnityEngine;
+
+// In the Unity editor this helper gave SaveGameManager the asset path of each prefab (AssetDatabase).
+// Here it gives the path a prefab named X would have ("Assets/X.prefab") and has the manager take the
+// prefab names from it, so that SaveGameManager.Load can re-make clones by name.
+public class SaveGameManagerHelper : MonoBehaviour {
+	
+	void Awake() {
+		SaveGameManager manager = GetComponent<SaveGameManager>();
+		manager.getAssetPath = GetAssetPath;
+		manager.OnDrawGizmos();
+	}
+	
+	static string GetAssetPath(Object o) {
+		return "Assets/" + o.name + ".prefab";
+	}
+}

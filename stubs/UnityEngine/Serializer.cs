@@ -17,7 +17,7 @@ namespace UnityEngine {
 				List<FieldInfo> list = new List<FieldInfo>();
 				for (Type t = type; t != typeof(object) && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
 					list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-						.Where(f => t.Namespace == "UnityEngine" && t.IsSubclassOf(typeof(Component)) || !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0
+						.Where(f => t.Namespace == "UnityEngine" && t.IsSubclassOf(typeof(Component)) || !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute))
 							&& (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType)));
 				cache[type] = fields = list.ToArray();
 			}
@@ -32,7 +32,7 @@ namespace UnityEngine {
 		}
 		// A [Serializable] class of the game (or engine), not one of .NET's.
 		static bool IsClass(Type t) {
-			return t.IsClass && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && (t.Attributes & TypeAttributes.Serializable) != 0
+			return t.IsClass && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
 				&& (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 

@@ -65,6 +65,11 @@ public class HonorPointDrop : APoolable
 		}
 	}
 	
+	void OnMouseDown()
+	{
+		Collect(false);
+	}
+	
 	public void Collect(bool wasAutoCollected)
 	{
 		// stop self-destruction

@@ -25,7 +25,7 @@ namespace UnityEngine {
 		}
 		static bool Serializable(Type t) {
 			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsList(t) && Serializable(t.GetGenericArguments()[0])
-				|| t.IsArray && !t.GetElementType().IsArray && Serializable(t.GetElementType()) || IsClass(t);
+				|| t.IsArray && t.GetArrayRank() == 1 && !t.GetElementType().IsArray && Serializable(t.GetElementType()) || IsClass(t);
 		}
 		static bool IsList(Type t) {
 			return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);

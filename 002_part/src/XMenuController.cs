@@ -95,6 +95,12 @@ public class XMenuController : MonoBehaviour
 		
 	}
 	
+	// the controller of the menu shown last (a level has one for the pause menu and one for the popup)
+	void OnEnable()
+	{
+		instance = this;
+	}
+	
 	void Start()
 	{
 		actionListener = GetComponent<AXMenuActionListener>();

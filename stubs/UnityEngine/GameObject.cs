@@ -7,7 +7,7 @@ namespace UnityEngine {
 	public sealed class GameObject : Object {
 		internal List<Component> comps = new List<Component>();
 		bool self = true;
-		internal bool asset, keep;
+		internal bool asset, keep, dying;
 		public string tag = "Untagged";
 		public int layer;
 		public Transform transform { get; private set; }
@@ -33,19 +33,33 @@ namespace UnityEngine {
 				if (self == value)
 					return;
 				self = value;
-				if (!live)
-					return;
-				if (value)
-					WakeAll();
-				else
-					foreach (Component c in comps.ToList())
-						c.Sleep();
+				Changed();
 			}
 		}
+		void Changed() {
+			if (!live)
+				return;
+			if (self)
+				WakeAll();
+			else
+				foreach (Component c in comps.ToList())
+					c.Sleep();
+		}
+		// All the flags are set first, then the objects are told, parent first (an object switched off meanwhile is skipped).
 		public void SetActiveRecursively(bool state) {
-			active = state;
+			List<GameObject> changed = new List<GameObject>();
+			SetFlags(state, changed);
+			foreach (GameObject g in changed)
+				if (g.self == state)
+					g.Changed();
+		}
+		void SetFlags(bool state, List<GameObject> changed) {
+			if (self != state) {
+				self = state;
+				changed.Add(this);
+			}
 			foreach (Transform child in transform)
-				child.gameObject.SetActiveRecursively(state);
+				child.gameObject.SetFlags(state, changed);
 		}
 		internal void WakeAll() {
 			if (activeLive)

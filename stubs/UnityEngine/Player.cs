@@ -248,6 +248,11 @@ namespace UnityEngine {
 			GameObject go = o as GameObject;
 			Component c = o as Component;
 			if (go != null) {
+				// like Unity, every script of the object gets OnDisable before any component goes
+				foreach (Component part in go.comps.ToList())
+					if (part.running)
+						Call(part, "OnDisable", null);
+				go.dying = true;
 				foreach (Transform child in go.transform)
 					DestroyNow(child.gameObject);
 				foreach (Component part in go.comps.ToList())
@@ -257,7 +262,7 @@ namespace UnityEngine {
 				go.transform.destroyed = go.destroyed = true;
 				objects.Remove(go);
 			} else if (c != null && !(c is Transform)) {
-				if (c.running)
+				if (c.running && !c.gameObject.dying)
 					Call(c, "OnDisable", null);
 				if (c.awoken)
 					Call(c, "OnDestroy", null);

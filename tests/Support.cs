@@ -1,0 +1,31 @@
+using System;
+using System.Globalization;
+using UnityEngine;
+
+// The player is one static engine per process: the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+// The base of every test class: a fresh player (no objects, time 0, empty prefs and log) with the game's scenes and
+// prefabs registered, and invariant number formats.
+public abstract class GameTest {
+	static bool registered;
+
+	protected GameTest() {
+		CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		Player.Reset();
+		if (!registered) {
+			registered = true;
+			Scenes.RegisterAll();
+		}
+	}
+
+	// Runs frames until done() holds; false if it still does not after maxFrames.
+	protected static bool RunUntil(Func<bool> done, int maxFrames = 600) {
+		for (int i = 0; i < maxFrames; i++) {
+			if (done())
+				return true;
+			Player.Frame();
+		}
+		return done();
+	}
+}

@@ -4,12 +4,13 @@ using UnityEngine;
 // Each has a SaveGameManager, so that the profile is autosaved when the player quits there.
 public static class MenuScenes {
 	static readonly string[] town = { "Achievements", "Upgrades", "Profile", "Play" };
+	static readonly AudioClip townTheme = new AudioClip { name = "TownTheme" };	// one asset: the music goes on when the town comes back
 
 	public static void Town() {
 		Kit.Camera();
 		Kit.SaveManager();
 		MainMenuController main = Kit.Controller<MainMenuController>("MainMenu", true);
-		main.backgroundMusic = new AudioClip { name = "TownTheme" };
+		main.backgroundMusic = townTheme;
 		GameObject menu = Kit.Obj("Town", null, true, "SubMenu");
 		DictKey[] texts = { DictKey.buttonsAchievement, DictKey.buttonsUpgrade, DictKey.buttonsProfile, DictKey.buttonsPlay };
 		for (int i = 0; i < town.Length; i++)

@@ -16,7 +16,6 @@ public abstract class MenuTest : GameTest, IDisposable {
 		GameDataManager.isUpdatedProfile = false;
 		GameDictionary.Language = GameLanguages.ENGLISH;
 		XMenuController.isSoundOn = true;
-		GlobalSettings.enableCaching = true;
 	}
 
 	// The first scene's persistent objects (the profile, music, bundle cache) without its walk: the profile to set up

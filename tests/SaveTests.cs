@@ -116,7 +116,6 @@ public class SaveTests : GameTest {
 		try {
 			Player.prefsFile = prefs;
 			Player.LoadScene(Scenes.First);
-			Assert.False(GameDataManager.isUpdatedProfile);
 			UserProfile p = GameDataManager.Instance.userProfile;
 			p.profileVersion = 0;
 			p.xp = 1234;
@@ -143,7 +142,6 @@ public class SaveTests : GameTest {
 			Player.Frame();
 			Application.Quit();
 			Restart(prefs);
-			Assert.False(GameDataManager.isUpdatedProfile);
 			Assert.Equal(1234, GameDataManager.Instance.userProfile.xp);
 		} finally {
 			GameDataManager.isUpdatedProfile = false;

@@ -19,6 +19,7 @@ public abstract class LevelTest : MenuTest, IDisposable {
 	public new void Dispose() {
 		base.Dispose();
 		Player.frameTime = 1 / 30f;
+		GlobalSettings.enableCaching = true;
 	}
 
 	// Level003 and Level006 play waves000 (one spawn zone), Level002 waves002 (two); Level000 has the tutorial.

@@ -5,7 +5,7 @@ using Xunit;
 // Job 13, the in-level tutorial of Level000 (shown while the profile's showLevelTutorial is set): its steps, each with
 // its instruction line on the screen, through its two waves and drops to the reload of Level000 without it.
 public class TutorialTests : LevelTest {
-	string[] lines = GameDictionary.GetLines(DictKey.inLevelTutorial);
+	string[] lines;
 
 	void Shows(int step, int frames = 1) {
 		Assert.True(RunUntil(() => Player.ScreenTexts().Contains(lines[step]), frames), "not at step " + step + ": " + string.Join(" | ", Player.ScreenTexts()));
@@ -18,6 +18,7 @@ public class TutorialTests : LevelTest {
 	[Fact]
 	public void TheTutorialLeadsThroughTwoWavesAndItsDropsToLevel000() {
 		Level("Level000");
+		lines = GameDictionary.GetLines(DictKey.inLevelTutorial);
 		Shows(0);
 		Player.Run(1);
 		TapAside();

@@ -313,6 +313,7 @@ public class LevelController : MonoBehaviour {
 					goldSinceLastSave = 0;
 				} else {
 					if(activeWave != i) {
+						activeWave = i;
 						SaveLevel();
 					}
 		

@@ -4,7 +4,7 @@ using UnityEngine;
 // or on the point itself when both are the same. Equal positions are the same place, whichever way round.
 public class PathPosition {
 	
-	const float Epsilon = 0.001f;
+	const float Epsilon = 1e-6f;
 	
 	public PathPoint prevPathPoint;
 	public PathPoint nextPathPoint;

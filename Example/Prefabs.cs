@@ -113,7 +113,7 @@ public static class Prefabs {
 		}
 		Kit.Add<RadialMenu>(Child("Menu", root, Vector3.zero), "buttonPrefabs", available, "unavailableButtonPrefabs", unavailable,
 			"emptyButtonPrefab", Load("Prefabs/RadialEmpty"), "cancelButtonPrefab", Load("Prefabs/RadialCancel"),
-			"highlightPrefab", Load("Prefabs/RadialHighlight"), "distanceFromCenter", 1f, "radius", 1f, "cancelRadius", 0.3f, "maxRadius", 2.5f);
+			"highlightPrefab", Load("Prefabs/RadialHighlight"), "distanceFromCenter", 1f, "radius", 1f, "cancelRadius", 0.6f, "maxRadius", 2.5f);
 	}
 	// A collider lets a script tap the button by name (the menu reads only the tap's position).
 	static void RadialButton(GameObject root) {

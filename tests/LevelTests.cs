@@ -72,6 +72,7 @@ public class LevelTests : LevelTest {
 		Assert.Equal(controller.gold, gold);
 
 		SaveGameMaster.saveGameLoaded = true;
+		SaveGameMaster.saveGameNum = SaveGameMaster.instance.autoSaveSlot;
 		Player.LoadScene("Level003");
 		Player.Frame();
 		controller = GameObject.FindGameObjectWithTag("LevelController").GetComponent<LevelController>();

@@ -19,7 +19,7 @@ public class Creep : Unit {
 	public override void Setup(UnitValues values) {
 		base.Setup(values);
 		unitValue = values.unitValue;
-		chanceOfDrop = values.chanceOfDrop * UnitFactory.Profile.ChanceOfDrop;
+		chanceOfDrop = values.chanceOfDrop * GameDataManager.Profile.ChanceOfDrop;
 		honorPointValue = values.honorPointValue;
 	}
 }

@@ -38,7 +38,7 @@ public class Guard : Unit {
 	public override void Setup(UnitValues values) {
 		base.Setup(values);
 		GuardValues guardValues = values as GuardValues;
-		UserProfile profile = UnitFactory.Profile;
+		UserProfile profile = GameDataManager.Profile;
 		hasSpecialAttack = guardValues.hasSpecialAttack || profile.unitUpgrades[model, (int)UnitItemType.SpecialAttack];
 		upgradeTime = guardValues.upgradeTime;
 		rechargeTime = guardValues.rechargeTime;

@@ -141,6 +141,11 @@ public static class LevelScenes {
 		Kit.Button("ButtonUnitInfo", main.transform, DictKey.buttonUnitDescription);
 		Kit.Button("ButtonRestartLevel", main.transform, DictKey.buttonRestartLevel);
 		Kit.Button("ButtonExitLevel", main.transform, DictKey.buttonToTownscreen);
+		// behind the buttons and over the whole view on every page: a tap while paused reaches nothing on the map
+		GameObject cover = Kit.Obj("Cover", root.transform);
+		cover.transform.localPosition = new Vector3(0, 0, 1);
+		cover.transform.localScale = new Vector3(60, 40, 1);
+		cover.AddComponent<BoxCollider>();
 
 		GameObject howTo = Kit.Obj("HowToPlayMenu", null, false, "SubMenu");
 		Kit.Label("LabelHowToText", howTo.transform, null, -1, 40);

@@ -28,7 +28,8 @@ public class PauseMenuTests : LevelTest {
 		Assert.True(controller.buttonPause.enabled);
 	}
 
-	// Restart shows the loading scene (its click loads it at once), then the level starts afresh; Exit goes to the town
+	// Restart shows the loading scene (its click loads it at once), then the level starts afresh; Exit goes to the town,
+	// where time runs again
 	[Fact]
 	public void ThePauseMenuRestartsTheLevelThroughTheLoadingSceneAndExitsToTheTown() {
 		Level();
@@ -46,5 +47,6 @@ public class PauseMenuTests : LevelTest {
 		Hud(0.95f);
 		Tap("ButtonExitLevel");
 		Reaches("XMainGameMenu");
+		Assert.Equal(1, Time.timeScale);
 	}
 }

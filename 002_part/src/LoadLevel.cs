@@ -18,6 +18,7 @@ public class LoadLevel : MonoBehaviour {
 	public static void Load(string scene, bool showTips) {
 		target = scene;
 		LoadLevel.showTips = showTips;
+		Time.timeScale = 1;
 		Application.LoadLevel(LOADING_SCENE);
 	}
 	

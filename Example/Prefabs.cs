@@ -104,7 +104,7 @@ public static class Prefabs {
 
 	// Root (destroyed when the menu closes) with the child "Menu" (RadialMenu); buttons at 1 unit from the centre, one per name
 	// clockwise from the top, picked by the tap's direction. Tap control: a tap between cancelRadius and maxRadius picks
-	// (RadialMenu measures in a plane at the menu's distance from the camera, a bit behind the map away from the screen centre).
+	// (RadialMenu measures in the menu's own plane, where the buttons, 0.6 wide, lie between the two radii).
 	static void Radial(GameObject root, params string[] buttons) {
 		GameObject[] available = new GameObject[buttons.Length], unavailable = new GameObject[buttons.Length];
 		for (int i = 0; i < buttons.Length; i++) {
@@ -113,7 +113,7 @@ public static class Prefabs {
 		}
 		Kit.Add<RadialMenu>(Child("Menu", root, Vector3.zero), "buttonPrefabs", available, "unavailableButtonPrefabs", unavailable,
 			"emptyButtonPrefab", Load("Prefabs/RadialEmpty"), "cancelButtonPrefab", Load("Prefabs/RadialCancel"),
-			"highlightPrefab", Load("Prefabs/RadialHighlight"), "distanceFromCenter", 1f, "radius", 1f, "cancelRadius", 0.6f, "maxRadius", 2.5f);
+			"highlightPrefab", Load("Prefabs/RadialHighlight"), "distanceFromCenter", 1f, "radius", 1f, "cancelRadius", 0.5f, "maxRadius", 1.5f);
 	}
 	// A collider lets a script tap the button by name (the menu reads only the tap's position).
 	static void RadialButton(GameObject root) {

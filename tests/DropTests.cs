@@ -18,6 +18,7 @@ public class DropTests : LevelTest {
 	public void ADropByChanceIsCollectedByATapOrExpiresAndIsUsedAgain() {
 		Level();
 		Pick(3, "Mercenary");
+		Assert.Equal(GuardType.Mercenary, Slot(3).Guard.GuardType);
 		Assert.Null(Kill(0));
 		HonorPointDrop drop = Kill(1);
 		Assert.True(drop.gameObject.active);

@@ -45,6 +45,7 @@ public class LevelTests : LevelTest {
 	[Fact]
 	public void ACreepAtTheExitCostsALifeAndAKilledOnePaysItsGold() {
 		Level();
+		Assert.Equal("29", controller.creepsLabel.text);
 		Creep first = Creeps().Single();
 		Assert.True(RunUntil(() => Score.lifesLeft < 20, 400));
 		Assert.Equal(19, Score.lifesLeft);

@@ -27,6 +27,7 @@ public class SecondChanceTests : LevelTest {
 		Assert.Equal(0, profile.secondChances);
 		Assert.Equal(buy ? 2 : 0, profile.vp);
 		Assert.Equal(10, Score.lifesLeft);
+		Assert.Equal("10", controller.lifesLabel.text);
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(popup.active);
 		Player.Run(2);

@@ -224,7 +224,7 @@ public class RadialMenu : MonoBehaviour {
            }
 
 
-        float maximumDepth = Vector3.Distance(this.transform.position, cam.transform.position);
+        float maximumDepth = cam.WorldToViewportPoint(this.transform.position).z;
         Vector3 touchPos = cam.ScreenToWorldPoint(Input.mousePosition + Vector3.forward * maximumDepth);
         Vector3 direction = touchPos - this.transform.position;
 

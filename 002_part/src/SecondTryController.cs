@@ -21,11 +21,13 @@ public class SecondTryController : AXMenuActionListener {
 			case State.Buy:
 				profile.vp-=price.amount;
 				FinalScore.Instance.lifesLeft+=10;
+				controller.UpdateDisplay();
 				Close();
 				break;
 			case State.Use:
 				profile.secondChances--;
 				FinalScore.Instance.lifesLeft+=10;
+				controller.UpdateDisplay();
 				Close();
 				break;
 			case State.NoMoney:

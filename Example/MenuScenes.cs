@@ -5,6 +5,7 @@ using UnityEngine;
 public static class MenuScenes {
 	static readonly string[] town = { "Achievements", "Upgrades", "Profile", "Play" };
 	static readonly AudioClip townTheme = new AudioClip { name = "TownTheme" };	// one asset: the music goes on when the town comes back
+	static readonly AudioClip winLoseSound = new AudioClip { name = "WinLose" };
 
 	public static void Town() {
 		Kit.Camera();
@@ -113,9 +114,21 @@ public static class MenuScenes {
 		Kit.Label("Field" + name, menu, "");
 	}
 
+	// The level's result (FinalScore) with the profile's high score and the achievements it earned.
 	public static void WinLose() {
 		Kit.Camera();
+		Kit.SaveManager();
 		Kit.Controller<WinLoseController>("WinLoseMenu");
-		Kit.Button("BackButton", Kit.Obj("WinLose", null, true, "SubMenu").transform, DictKey.buttonsMainMenu);
+		Transform menu = Kit.Obj("WinLose", null, true, "SubMenu").transform;
+		Kit.Add<WinLoseSoundEffects>(Kit.Obj("WinLoseSound"), "currentSound", winLoseSound);
+		Kit.Label("LabelResult", menu, "");
+		Kit.Label("LabelComment", menu, "", -1, 40);
+		Field("XPCollected", DictKey.WinLoseXPCollected, menu);
+		Field("XPBonus", DictKey.WinLoseXPBonus, menu);
+		Field("VPCollected", DictKey.WinLoseVPCollected, menu);
+		Field("Total", DictKey.WinLoseTotalCollected, menu);
+		Field("HighScore", DictKey.WinLoseHighScore, menu);
+		Kit.Label("LabelAchievements", menu, "");
+		Kit.Button("BackButton", menu, DictKey.buttonsMainMenu);
 	}
 }

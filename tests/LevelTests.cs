@@ -4,21 +4,34 @@ using Xunit;
 
 // Job 7, level play: the waves file, creeps to the exit, gold, the HUD, the save at a wave's end, winning and losing.
 public class LevelTests : LevelTest {
+	// levels 1 to 3 won; XP Bonus 2 (25 % more) and drops collected automatically
+	static void Progress(UserProfile p) {
+		p.availableLevels[0] = p.availableLevels[1] = p.availableLevels[2] = 1;
+		p.worldUpgrades[(int)WorldUpgradeType.XPBonus] = 1;
+		p.worldUpgrades[(int)WorldUpgradeType.XPVPAutoCollect] = 0;
+	}
+
+	// the won level (the fourth) offers the fifth in the map and its XP with the bonus goes to the profile
 	[Fact]
 	public void AGuardOnASlotHoldsTheWavesAndTheLevelIsWon() {
-		Level();
+		Level(setup: Progress);
 		Pick(2, "Musketeer");
 		Hud(0.85f);
 		Assert.True(RunUntil(() => Score.isLevelWon, 3000), "lives " + Score.lifesLeft);
 		// 29 creeps, 20 lives
 		Assert.InRange(Score.numEnemiesKilled, 10, 29);
 		Reaches("XWinLoseMenu");
+		Player.Frame();
+		Assert.True(Score.xpCollected > 0);
+		Assert.Equal(Score.xpCollected + Score.xpCollected / 4, profile.xp);
+		Open("XMapMenu");
+		Assert.True(Shown("ButtonLevel5"));
 	}
 
 	// no guards: the lives run out with creeps left, the second chance is refused, the game is over
 	[Fact]
 	public void WithoutGuardsTheLivesRunOutAndARefusedSecondChanceEndsTheGame() {
-		Level();
+		Level(setup: Progress);
 		profile.secondChances = 1;
 		Hud(0.85f);
 		GameObject popup = controller.secondTryPopup;
@@ -29,6 +42,9 @@ public class LevelTests : LevelTest {
 		Assert.Equal(1, profile.secondChances);
 		Assert.True(Score.isLevelCompleted && !Score.isLevelWon);
 		Reaches("XWinLoseMenu");
+		// the progress stays
+		Player.Frame();
+		Assert.Equal(new[] { 1, 1, 1, 0, 0, 0, 0, 0 }, profile.availableLevels);
 	}
 
 	// waves002 names both spawn zones; only the chosen difficulty's block counts

@@ -18,7 +18,7 @@ public static class LevelScenes {
 	static void Level(int n) {
 		string waves = "waves00" + n % 3;
 		Kit.Obj("SaveGameMaster").AddComponent<SaveGameMaster>();
-		Saver(Kit.Obj("FinalScore").AddComponent<FinalScore>(), "lifesLeft");
+		Saver(Kit.Obj("FinalScore").AddComponent<FinalScore>(), "savedLifes");
 
 		// the camera looks down the z axis at the map; Tutorial moves its parent, CameraController keeps it over the backdrop
 		GameObject backdrop = Kit.Obj("Backdrop");

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -60,10 +61,13 @@ public class LevelTests : LevelTest {
 		Assert.Equal((left - 1).ToString(), controller.creepsLabel.text);
 	}
 
-	// the autosave at a wave's end; a saved game (SaveGameMaster.saveGameLoaded) goes on from that wave
+	// the autosave at a wave's end; after a quit the map's start of the level goes on from that wave, after a win afresh
 	[Fact]
-	public void AWavesEndSavesTheLevelWhichARestoreTakesUpAtTheNextWave() {
-		Level();
+	public void AWavesEndSavesTheLevelWhichTheMapTakesUpAtTheNextWaveUntilItIsWon() {
+		string prefs = Path.GetTempFileName();
+		File.Delete(prefs);
+		Player.prefsFile = prefs;
+		Level("Level003", p => p.availableLevels = new[] { 1, 1, 1, 0, 0, 0, 0, 0 });
 		Pick(2, "Musketeer");
 		Assert.True(RunUntil(() => controller.activeWave == 1, 1000));
 		Assert.Equal(GuardType.Musketeer, Slot(2).savedGuardType);
@@ -71,16 +75,33 @@ public class LevelTests : LevelTest {
 		int gold = controller.savedGold, lives = Score.lifesLeft;
 		Assert.Equal(controller.gold, gold);
 
-		SaveGameMaster.saveGameLoaded = true;
-		SaveGameMaster.saveGameNum = SaveGameMaster.instance.autoSaveSlot;
-		Player.LoadScene("Level003");
-		Player.Frame();
-		controller = GameObject.FindGameObjectWithTag("LevelController").GetComponent<LevelController>();
+		Application.Quit();
+		Restart(prefs);
+		FromMap();
 		Assert.Equal(gold, controller.gold);
 		Assert.Equal(lives, Score.lifesLeft);
 		Assert.Equal(1, controller.activeWave);
 		Assert.Equal(GuardType.Musketeer, Slot(2).Guard.GuardType);
 		Assert.Equal(29 - 3, controller.TotalNumCreepsLeft);
+
+		Hud(0.85f);
+		Assert.True(RunUntil(() => Score.isLevelWon, 3000));
+		Reaches("XWinLoseMenu");
+		FromMap();
+		Assert.Equal(200, controller.gold);
+		Assert.Null(Slot(2).Guard);
+		File.Delete(prefs);
+	}
+
+	// Level003 started from the map, on Easy
+	void FromMap() {
+		Open("XMapMenu");
+		Tap("ButtonLevel4");
+		Tap("ButtonDiffEasy");
+		Tap("ButtonStart");
+		Reaches("Level003");
+		Player.Frame();
+		controller = GameObject.FindGameObjectWithTag("LevelController").GetComponent<LevelController>();
 	}
 
 	// the HUD: Faster doubles the speed (speedStep), Resume goes back, Pause stops the level and shows the pause menu

@@ -149,11 +149,4 @@ public class SaveTests : GameTest {
 			File.Delete(prefs);
 		}
 	}
-
-	// a new run of the program on the same PlayerPrefs file
-	static void Restart(string prefs) {
-		Player.Reset();
-		Player.prefsFile = prefs;
-		Player.LoadScene(Scenes.First);
-	}
 }

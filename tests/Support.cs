@@ -28,4 +28,11 @@ public abstract class GameTest {
 		}
 		return done();
 	}
+
+	// a new run of the program on the same PlayerPrefs file
+	protected static void Restart(string prefs) {
+		Player.Reset();
+		Player.prefsFile = prefs;
+		Player.LoadScene(Scenes.First);
+	}
 }

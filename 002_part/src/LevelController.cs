@@ -360,6 +360,7 @@ public class LevelController : MonoBehaviour {
 		if(GlobalSettings.IsWebPlayer) {
 			LoadLevel.Load("WebMenu",true);
 		} else if(FinalScore.Instance.isLevelCompleted) {
+			SaveGameMaster.instance.EndAutoSavedGame();
 			LoadLevel.Load("XWinLoseMenu",true);
 				
 	

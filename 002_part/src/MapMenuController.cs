@@ -60,6 +60,7 @@ public class MapMenuController:AXMenuActionListener
 		}
 		else if(button.action=="ButtonStart")
 		{
+			SaveGameMaster.instance.LoadAutoSaveOf("Level"+selectedLevel.ToString("000"));
 			LoadLevel.Load("Level"+selectedLevel.ToString("000"),true);
 		}
 		else if(button.action=="BackButton")

@@ -45,6 +45,7 @@ public class PauseMenuController:AXMenuActionListener
 			break;
 		
 		case "ButtonRestartLevel":
+			SaveGameMaster.instance.EndAutoSavedGame();
 			LoadLevel.Load(LoadLevel.LoadedLevelName,true);
 			break;
 		

@@ -45,7 +45,7 @@ public static class LevelScenes {
 			"creepsLabel", Hud<GUIText>("LabelCreeps", 0.25f), "creepsLabel1", Hud<GUIText>("LabelCreeps1", 0.25f),
 			"priceLabel", Hud<GUIText>("LabelPrice", 0.35f), "priceLabel1", Hud<GUIText>("LabelPrice1", 0.35f));
 		go.AddComponent<TapjoyWrapper>();
-		go.AddComponent<InLevelSoundEffects>();
+		Kit.Sounds<InLevelSoundEffects>(go);
 		Saver(controller, "savedGold", "activeWave");
 		controller.pauseMenu = PauseMenu(cam.transform);
 		controller.secondTryPopup = SecondTryPopup(cam.transform);
@@ -53,7 +53,7 @@ public static class LevelScenes {
 		// its Start comes after the controller's (RadialMenu.isOpen stays set: the camera stays put) and before the zones are set up
 		if (n == 0)
 			Kit.Add<Tutorial>(Kit.Obj("Tutorial"), "towerSlot", slots[1], "prefabArrow", Prefabs.Load("Prefabs/Arrow"), "arrowDistance", 1f, "gold", 150,
-				"camPositions", new[] { At(-4, 1), At(4, 1), Vector3.zero, Vector3.zero });
+				"camPositions", new[] { At(-4, 1), At(4, 1), Vector3.zero, At(7, 1) });
 
 		Zone(1, road[0], road[road.Length - 1]);
 		if (waves == "waves002") {
@@ -64,7 +64,7 @@ public static class LevelScenes {
 		GameObject exit = Kit.Obj("EndZone");
 		exit.transform.position = road[road.Length - 1].transform.position;
 		exit.AddComponent<EndZone>();
-		exit.AddComponent<PathSoundEffects>();
+		Kit.Sounds<PathSoundEffects>(exit);
 		// last: its Start runs after the others', so the controller (Init) and the slots are set up once it has loaded
 		Kit.SaveManager();
 	}
@@ -100,7 +100,7 @@ public static class LevelScenes {
 		GameObject go = Kit.Obj("SpawnZone - " + number);
 		go.transform.position = start.transform.position;
 		Kit.Add<SpawnZone>(go, "startPoint", start, "endPoint", end);
-		go.AddComponent<PathSoundEffects>();
+		Kit.Sounds<PathSoundEffects>(go);
 	}
 
 	// A slot beside a road point; its child "Trigger" takes the tap (TowerSelectTrigger, collider, PromoteClick).

@@ -24,7 +24,9 @@ public static class Prefabs {
 		foreach (string name in new[] { "RadialEmpty", "RadialCancel", "RadialHighlight" })
 			Player.RegisterPrefab("Prefabs/" + name, root => Sprite(root));
 		Player.RegisterPrefab("Prefabs/SpecialAttackButton", SpecialButton);
-		Player.RegisterPrefab("Prefabs/Arrow", root => Sprite(Child("Sprite", root, Vector3.zero)));
+		// Tutorial turns the arrow with LookRotation(dir, Vector3.forward): its Sprite, turned with its up onto the arrow's z,
+		// then lies flat to the camera and points along dir
+		Player.RegisterPrefab("Prefabs/Arrow", root => Sprite(Child("Sprite", root, Vector3.zero)).transform.rotation = Quaternion.Euler(90, 0, 0));
 	}
 
 	public static GameObject Load(string path) {
@@ -60,9 +62,9 @@ public static class Prefabs {
 		root.AddComponent<AnimationController>();
 		root.AddComponent(guard ? behaviours[model] : typeof(BCreep));
 		if (guard) {
-			root.AddComponent<UnitSoundEffects>();
+			Kit.Sounds<UnitSoundEffects>(root);
 		} else {
-			root.AddComponent<CreepSoundEffects>();
+			Kit.Sounds<CreepSoundEffects>(root);
 			root.tag = "Creep";
 		}
 		GameObject sprite = Child("Sprite", Child("AnimationTransform", root, Vector3.zero), Vector3.zero);

@@ -12,7 +12,7 @@ public static class Scenes {
 		Player.RegisterScene("XMapMenu", Kit.Scene(MenuScenes.Map));
 		Player.RegisterScene("XProfileMenu", Kit.Scene(MenuScenes.Profile));
 		Player.RegisterScene("XWinLoseMenu", Kit.Scene(MenuScenes.WinLose));
-		// written by others: XShopMenu, and Level000..Level007 with their prefabs and in-level menus
+		// XShopMenu (ShopScene.cs), and Level000..Level007 with their prefabs and in-level menus (LevelScenes.cs, Prefabs.cs)
 		ShopScene.Register();
 		LevelScenes.Register();
 	}

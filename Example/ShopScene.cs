@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 // The shop scene "XShopMenu" with the objects ShopController, its Weapons part, BillingWrapper, TapjoyWrapper and
-// XMenuController look up (shared/GAPS.md D). Tabs and popup buttons switch the menus through objectsToTurnOn/Off,
+// XMenuController look up by name. Tabs and popup buttons switch the menus through objectsToTurnOn/Off,
 // as in the editor. GameDataManager and SaveGameMaster come from the first scene; without them (the scene loaded
 // directly) ShopController works on its own profile and does not autosave.
 public static class ShopScene {

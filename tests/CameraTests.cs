@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 14, the level's camera: a drag pans the map, the mouse wheel or a pinch zooms, the view stays on the backdrop
+// The level's camera: a drag pans the map, the mouse wheel or a pinch zooms, the view stays on the backdrop
 // (30 x 16 at z 0..1; the camera starts 12 in front, 60 degrees high).
 public class CameraTests : LevelTest {
 	static void Drag(float x1, float x2) {

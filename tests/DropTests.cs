@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 10, honor point drops: a killed creep drops by its chance; the drop is collected by a tap or automatically,
+// Honor point drops: a killed creep drops by its chance; the drop is collected by a tap or automatically,
 // expires after the profile's lifetime and goes back to the pool for the next one.
 public class DropTests : LevelTest {
 	HonorPointDrop Kill(float chance) {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 8, guards: building, upgrading and selling through the slot's radial menu, the targeting rules, damage, poison,
+// Guards: building, upgrading and selling through the slot's radial menu, the targeting rules, damage, poison,
 // death and recovery.
 public class GuardTests : LevelTest {
 	[Fact]

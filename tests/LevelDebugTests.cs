@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 25's components that need a level, each on an object of its own: DisplayDamagePerSecond sums the guards' attack
+// The debug components that need a level, each on an object of its own: DisplayDamagePerSecond sums the guards' attack
 // over their attack time and attack animation; InstantiateGuards makes its prefab and guards and a creep one by one
 // (loose guards with no slot to patrol: their behaviours fail each frame, as in the first commit).
 public class LevelDebugTests : LevelTest {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 7, level play: the waves file, creeps to the exit, gold, the HUD, the save at a wave's end, winning and losing.
+// Level play: the waves file, creeps to the exit, gold, the HUD, the save at a wave's end, winning and losing.
 public class LevelTests : LevelTest {
 	[Fact]
 	public void AGuardOnASlotHoldsTheWavesAndTheLevelIsWon() {

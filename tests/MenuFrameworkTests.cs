@@ -12,7 +12,7 @@ public class Clicks : AXMenuActionListener {
 	}
 }
 
-// Job 19: XMenuController, XMenuButton, XMenuToggle and PromoteClick on a menu of their own.
+// XMenuController, XMenuButton, XMenuToggle and PromoteClick on a menu of their own.
 public class MenuFrameworkTests : MenuTest {
 	static Clicks Menu(Action build) {
 		Clicks clicks = null;

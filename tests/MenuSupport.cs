@@ -51,8 +51,8 @@ public abstract class MenuTest : GameTest, IDisposable {
 		return GameObject.Find(name).GetComponent<XMenuTextComponent>().Text;
 	}
 
-	// The scene is reached (through the loading scene) within a few seconds.
+	// The scene is reached (through the loading scene, where a bundle download takes 6 s) within a few seconds.
 	protected static void Reaches(string scene) {
-		Assert.True(RunUntil(() => Application.loadedLevelName == scene, 150), "in " + Application.loadedLevelName + ", not " + scene);
+		Assert.True(RunUntil(() => Application.loadedLevelName == scene, 300), "in " + Application.loadedLevelName + ", not " + scene);
 	}
 }

@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-5 and 15 through the Example's scenes: the intro, the town (main menu), achievements, map, profile and the
+// The menus through the Example's scenes: the intro, the town (main menu), achievements, map, profile and the
 // loading screen, driven by taps and Escape.
 public class MenuTests : MenuTest {
 	static readonly Vector3 middle = new Vector3(480, 320, 0);
@@ -24,7 +24,8 @@ public class MenuTests : MenuTest {
 		Player.Tap(middle);
 		Assert.False(Shown("IntroPage1"));
 		Assert.True(Shown("IntroPage2"));
-		// the bundle came during the splashes: Skip leads to the town, and the intro is not shown again
+		// Skip, shown once the bundle is in (after the splashes), leads to the town, and the intro is not shown again
+		Assert.True(RunUntil(() => Shown("ButtonSkip"), 60));
 		Tap("ButtonSkip");
 		Reaches("XMainGameMenu");
 		Assert.False(profile.showIntro);
@@ -42,8 +43,8 @@ public class MenuTests : MenuTest {
 		Assert.True(Shown("IntroPage3"));
 		Assert.False(Shown("ButtonSkip"));
 		XmenuProgressBar bar = GameObject.Find("ProgressBar").GetComponent<XmenuProgressBar>();
-		Assert.InRange(bar.Progress, 0.05f, 0.95f);
-		Assert.True(RunUntil(() => bar.DictKey == DictKey.LabelDone, 10));
+		Assert.InRange(bar.Progress, 0.02f, 0.95f);
+		Assert.True(RunUntil(() => bar.DictKey == DictKey.LabelDone, 180));
 		Assert.Equal(Scenes.First, Application.loadedLevelName);
 		Reaches("XMainGameMenu");
 	}

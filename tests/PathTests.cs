@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 7/8 walking (issue 7): PathPoint networks, the Pathfinder, PathPosition, the sub paths and UnitMover.
+// Walking: PathPoint networks, the Pathfinder, PathPosition, the sub paths and UnitMover.
 public class PathTests : GameTest {
 	// Two routes from a to g: a-b-c-g (three segments, 8 long, bent) and a-d-g (two segments, 8.24 long, and d is
 	// nearer to g than b is: a search by the number of points or by the straight distance alone takes it).

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 11, the pause menu (the HUD's Pause opens it): how-to-play and unit pages, resume, restart, exit.
+// The pause menu (the HUD's Pause opens it): how-to-play and unit pages, resume, restart, exit.
 public class PauseMenuTests : LevelTest {
 	[Fact]
 	public void ThePauseMenuTurnsTheHowToPlayAndUnitPagesAndResumes() {

@@ -11,7 +11,7 @@ public class Keeper : MonoBehaviour {
 	public string Note { get; set; }
 }
 
-// Job 16 (issue 4): save games through SaveGameMaster, SaveGameManager and GameDataSaver, and the profile's autosave.
+// Save games through SaveGameMaster, SaveGameManager and GameDataSaver, and the profile's autosave.
 public class SaveTests : GameTest {
 	// the game saves under the profile's name (ShopController) or the active one, which starts as the default
 	static readonly string profile = GlobalSettings.defaultProfileName;

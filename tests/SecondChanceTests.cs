@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Job 12, the second chance when the last life goes with creeps left: use one, buy one with VP, or the game is over.
+// The second chance when the last life goes with creeps left: use one, buy one with VP, or the game is over.
 public class SecondChanceTests : LevelTest {
 	GameObject LastLife(Action<UserProfile> setup) {
 		Level(setup: setup);

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 18 (issue 6): the shop tables as ShopItemDatabase reads them, Price and CanAfford, and the profile's values
+// The shop tables as ShopItemDatabase reads them, Price and CanAfford, and the profile's values
 // that come from the bought world upgrades.
 public class ShopDataTests : GameTest {
 	// the list index is the item's level (the shop and the profile index by level)

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Billing = com.valrerio.billing.BillingWrapper;
 
-// Job 6 (the shop, XShopMenu with the intro's profile) and job 22 (the billing plugin's answer to a purchase).
+// The shop (XShopMenu with the intro's profile) and the billing plugin's answer to a purchase.
 public class ShopTests : MenuTest {
 	static UserProfile Shop(int xp = 0, int vp = 0) {
 		UserProfile profile = Profile();
@@ -199,7 +199,7 @@ public class ShopTests : MenuTest {
 		Assert.Equal(exchange.xp, profile.xp);
 	}
 
-	// Job 22: the plugin answers CANCELED (its default).
+	// The plugin answers CANCELED (its default).
 	[Fact]
 	public void AnUnpaidPurchaseLeavesTheProfileAsItWas() {
 		UserProfile profile = Shop(100, 5);
@@ -214,7 +214,7 @@ public class ShopTests : MenuTest {
 		Assert.False(Autosaved(profile));
 	}
 
-	// Job 22: the plugin answers PURCHASED: XP and VP packs are credited, no-ads makes a premium user; each is saved.
+	// The plugin answers PURCHASED: XP and VP packs are credited, no-ads makes a premium user; each is saved.
 	[Fact]
 	public void APaidPurchaseCreditsItsPointsAndIsSaved() {
 		Billing.answer = "PURCHASED";

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 21: the music across the scenes (MusicController), the units' sound effects on "PlaySound", and the profile's
+// The music across the scenes (MusicController), the units' sound effects on "PlaySound", and the profile's
 // sound switch as SoundController and MusicTest read it.
 public class SoundTests : GameTest {
 	[Fact]

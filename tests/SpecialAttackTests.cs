@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 9, special attacks: the slot's button charges by time (Musketeer, Mage) or by damage (Dwarf, Tank, Assassin),
+// Special attacks: the slot's button charges by time (Musketeer, Mage) or by damage (Dwarf, Tank, Assassin),
 // is ready with creeps in range and fires on a tap. The profile's SpecialAttack item gives a level 0 guard its attack.
 public class SpecialAttackTests : LevelTest {
 	static void Special(UserProfile profile, GuardType type) {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 20: XSprites batched by SuperMan into one XMan mesh per material and depth step, with PivotPoints' corners.
+// XSprites batched by SuperMan into one XMan mesh per material and depth step, with PivotPoints' corners.
 public class SpriteTests : GameTest {
 	static XSprite Sprite(Material material, float x, float y, float z, PivotPosition pivot = PivotPosition.Center) {
 		GameObject go = new GameObject("Sprite");

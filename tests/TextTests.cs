@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 17 (issue 6): GameDictionary on the shipped GameText3 and the labels that show its texts.
+// GameDictionary on the shipped GameText3 and the labels that show its texts.
 public class TextTests : GameTest {
 	public TextTests() {
 		GameDictionary.Load(GameLanguages.ENGLISH);

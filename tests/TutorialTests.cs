@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 13, the in-level tutorial of Level000 (shown while the profile's showLevelTutorial is set): its steps, each with
+// The in-level tutorial of Level000 (shown while the profile's showLevelTutorial is set): its steps, each with
 // its instruction line on the screen, through its two waves and drops to the reload of Level000 without it.
 public class TutorialTests : LevelTest {
 	string[] lines;

@@ -2,7 +2,7 @@ using BinPacker;
 using UnityEngine;
 using Xunit;
 
-// Jobs 23 (bin packing) and 24 (ArrayUtility, GameObjectExtenstions).
+// The bin packer, ArrayUtility and GameObjectExtenstions.
 public class UtilityTests : GameTest {
 	static string Area(float x, float y, float w, float h) {
 		return new Rect(x, y, w, h).ToString();

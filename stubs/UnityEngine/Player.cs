@@ -27,8 +27,9 @@
      Exception lastException                              the last exception thrown by a script (also logged as an error)
      bool quit                                            Application.Quit was called
      string prefsFile                                     PlayerPrefs file (null = memory only); setting it loads the file
-   void Reset()                                           destroys every object, resets time, input, prefs (file too),
-                                                          log, quit, downloads; keeps scene and prefab registrations
+                                                          and the bundle cache beside it (prefsFile + ".cache")
+   void Reset()                                           destroys every object, resets time, input, prefs and bundle cache
+                                                          (file too), log, quit, downloads; keeps scene and prefab registrations
 */
 using System;
 using System.Collections;
@@ -48,7 +49,10 @@ namespace UnityEngine {
 		public static bool quit;
 		public static string prefsFile {
 			get { return PlayerPrefs.file; }
-			set { PlayerPrefs.Load(value); }
+			set {
+				PlayerPrefs.Load(value);
+				Caching.Load(value);
+			}
 		}
 
 		internal class Invocation {
@@ -221,7 +225,6 @@ namespace UnityEngine {
 			routines.Clear();
 			invokes.Clear();
 			WWW.running.Clear();
-			Caching.CleanCache();
 			pendingScene = null;
 			inFrame = false;
 			Time.time = Time.deltaTime = Time.timeSinceLevelLoad = 0;

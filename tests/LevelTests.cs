@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 7, level play: the waves file, creeps to the exit, gold, the HUD, the save at a wave's end, winning and losing.
+// Level play: the waves file, creeps to the exit, gold, the HUD, the save at a wave's end, winning and losing.
 public class LevelTests : LevelTest {
 	// levels 1 to 3 won; XP Bonus 2 (25 % more) and drops collected automatically
 	static void Progress(UserProfile p) {

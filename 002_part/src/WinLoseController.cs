@@ -35,7 +35,7 @@ public class WinLoseController : AXMenuActionListener {
 		profile.destroyedGriffon |= score.destroyedGriffon;
 		profile.destroyedHuge |= score.destroyedHuge;
 		
-		Unlock(Achievements.TheHero, profile.availableLevels[0] > 0);
+		Unlock(Achievements.TheHero, score.isLevelWon);
 		Unlock(Achievements.StartCapital, profile.totalXP > GlobalSettings.startCapitalLimit);
 		Unlock(Achievements.Bloodmoney, profile.totalXP > GlobalSettings.bloodMoneyLimit);
 		Unlock(Achievements.TheTreasurer, profile.totalVP > GlobalSettings.treasurerLimit);

@@ -81,9 +81,7 @@ public class LevelTests : LevelTest {
 	// the autosave at a wave's end; after a quit the map's start of the level goes on from that wave, after a win afresh
 	[Fact]
 	public void AWavesEndSavesTheLevelWhichTheMapTakesUpAtTheNextWaveUntilItIsWon() {
-		string prefs = Path.GetTempFileName();
-		File.Delete(prefs);
-		Player.prefsFile = prefs;
+		string prefs = TempPrefs();
 		Level("Level003", p => p.availableLevels = new[] { 1, 1, 1, 0, 0, 0, 0, 0 });
 		Pick(2, "Musketeer");
 		Assert.True(RunUntil(() => controller.activeWave == 1, 1000));

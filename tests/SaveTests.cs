@@ -111,10 +111,8 @@ public class SaveTests : GameTest {
 	// The intro's GameDataManager restores the profile that the autosave kept when the player quit.
 	[Fact]
 	public void TheProfileIsAutosavedOnQuitAndRestoredAtTheNextStart() {
-		string prefs = Path.GetTempFileName();
-		File.Delete(prefs);
+		string prefs = TempPrefs();
 		try {
-			Player.prefsFile = prefs;
 			Player.LoadScene(Scenes.First);
 			UserProfile p = GameDataManager.Instance.userProfile;
 			p.profileVersion = 0;

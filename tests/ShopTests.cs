@@ -138,10 +138,8 @@ public class ShopTests : MenuTest {
 	// are autosaved: the next start restores them.
 	[Fact]
 	public void WorldUpgradesAreBoughtLevelByLevelAndAutosaved() {
-		string prefs = Path.GetTempFileName();
-		File.Delete(prefs);
+		string prefs = TempPrefs();
 		try {
-			Player.prefsFile = prefs;
 			UserProfile profile = Shop(3000, 3);
 			List<WorldUpgradeValues> bonus = ShopItemDatabase.WorldUpgrades[WorldUpgradeType.XPBonus];
 			Tap("ButtonUpgrades");

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 // The player is one static engine per process: the tests run one at a time.
@@ -27,6 +28,14 @@ public abstract class GameTest {
 			Player.Frame();
 		}
 		return done();
+	}
+
+	// a new, empty PlayerPrefs file, in use from now on (the test deletes it)
+	protected static string TempPrefs() {
+		string prefs = Path.GetTempFileName();
+		File.Delete(prefs);
+		Player.prefsFile = prefs;
+		return prefs;
 	}
 
 	// a new run of the program on the same PlayerPrefs file

@@ -141,11 +141,7 @@ public static class LevelScenes {
 		Kit.Button("ButtonUnitInfo", main.transform, DictKey.buttonUnitDescription);
 		Kit.Button("ButtonRestartLevel", main.transform, DictKey.buttonRestartLevel);
 		Kit.Button("ButtonExitLevel", main.transform, DictKey.buttonToTownscreen);
-		// behind the buttons and over the whole view on every page: a tap while paused reaches nothing on the map
-		GameObject cover = Kit.Obj("Cover", root.transform);
-		cover.transform.localPosition = new Vector3(0, 0, 1);
-		cover.transform.localScale = new Vector3(60, 40, 1);
-		cover.AddComponent<BoxCollider>();
+		Cover(root.transform);
 
 		GameObject howTo = Kit.Obj("HowToPlayMenu", null, false, "SubMenu");
 		Kit.Label("LabelHowToText", howTo.transform, null, -1, 40);
@@ -170,9 +166,17 @@ public static class LevelScenes {
 		Kit.Label("Message", root.transform, null, -1, 40);
 		Kit.Button("ButtonCancel", root.transform, DictKey.buttonsCancel);
 		Kit.Button("ButtonOk", root.transform, DictKey.buttonAccept);
+		Cover(root.transform);
 		root.AddComponent<XMenuController>();
 		root.AddComponent<SecondTryController>();
 		return Hang(root, cam);
+	}
+	// Behind a menu's buttons and over the whole view (on every page): a tap while it shows reaches nothing on the map.
+	static void Cover(Transform menu) {
+		GameObject cover = Kit.Obj("Cover", menu);
+		cover.transform.localPosition = new Vector3(0, 0, 1);
+		cover.transform.localScale = new Vector3(60, 40, 1);
+		cover.AddComponent<BoxCollider>();
 	}
 	// A menu, built at the origin, hangs in front of the camera; it starts hidden with all its objects (Unity 3 keeps a flag
 	// per object, and SetActiveRecursively shows them all).

@@ -23,6 +23,11 @@ public class SecondChanceTests : LevelTest {
 		string[] lines = GameDictionary.GetLines(DictKey.secondTryQuestion);
 		Assert.True(popup.active);
 		Assert.Equal(buy ? lines[1].Replace("<price>", price.PriceTag) : lines[0].Replace("<number>", "1"), Text("Message"));
+		// a slot tapped while the popup asks opens nothing
+		int gold = controller.gold;
+		Player.Tap(Slot(2).transform.Find("Trigger").gameObject);
+		Assert.False(RadialMenu.isOpen);
+		Assert.Equal(gold, controller.gold);
 		Tap("ButtonOk");
 		Assert.Equal(0, profile.secondChances);
 		Assert.Equal(buy ? 2 : 0, profile.vp);

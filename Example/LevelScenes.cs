@@ -181,16 +181,11 @@ public static class LevelScenes {
 	// A menu, built at the origin, hangs in front of the camera; it starts hidden with all its objects (Unity 3 keeps a flag
 	// per object, and SetActiveRecursively shows them all).
 	static GameObject Hang(GameObject menu, Transform cam) {
-		Hide(menu.transform);
+		Kit.Hide(menu.transform);
 		menu.transform.parent = cam;
 		menu.transform.localPosition = new Vector3(0, -0.3f, menuDistance);
 		menu.transform.localScale = new Vector3(menuScale, menuScale, menuScale);
 		return menu;
-	}
-	static void Hide(Transform t) {
-		Kit.Active(t.gameObject, false);
-		foreach (Transform child in t)
-			Hide(child);
 	}
 	// The pages' picture: one blank material per page.
 	static void Pictures(Transform page) {

@@ -110,7 +110,7 @@ public static class ShopScene {
 
 		// only the unit selection starts active
 		foreach (GameObject go in new[] { unit, world, treasury, shop.purchasedPopup, shop.confirmPopup, shop.getVPPopup, shop.noInternetPopup, shop.waitPopup })
-			Hide(go.transform);
+			Kit.Hide(go.transform);
 	}
 
 	// A button that opens the menu `to` (before ShopController reads it) and closes the others after.
@@ -129,12 +129,5 @@ public static class ShopScene {
 		GameObject popup = Kit.Obj(name);
 		Kit.Label("Label", popup.transform, text);
 		return popup;
-	}
-
-	// Unity 3 keeps the active flag per object: an inactive menu or popup has inactive children too.
-	static void Hide(Transform t) {
-		Kit.Active(t.gameObject, false);
-		foreach (Transform child in t)
-			Hide(child);
 	}
 }

@@ -3,10 +3,12 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// A scene script with saved members: a number, a property, and references to a component and to a GameObject.
+// A scene script with saved members: a number, a property, and references to a component, to an array of them and to a
+// GameObject.
 public class Keeper : MonoBehaviour {
 	public int count;
 	public Keeper partner;
+	public Keeper[] partners;
 	public GameObject partnerObject;
 	public string Note { get; set; }
 }
@@ -34,7 +36,7 @@ public class SaveTests : GameTest {
 		Keeper keeper = go.AddComponent<Keeper>();
 		GameDataSaver saver = go.AddComponent<GameDataSaver>();
 		saver.componentMembers = new[] { new ComponentMemberList { componentIndex = saver.GetComponentIndex(keeper),
-			fields = new[] { "count", "partner", "partnerObject" }, properties = new[] { "Note" } } };
+			fields = new[] { "count", "partner", "partners", "partnerObject" }, properties = new[] { "Note" } } };
 	}
 
 	static Keeper Home { get { return GameObject.Find("Home").GetComponent<Keeper>(); } }
@@ -47,6 +49,7 @@ public class SaveTests : GameTest {
 		home.count = 5;
 		home.Note = "at home";
 		home.partner = token;
+		home.partners = new[] { token, home };
 		token.count = 7;
 		token.partnerObject = home.gameObject;
 		SaveGameMaster.instance.Save(profile, 1, "first");
@@ -63,6 +66,7 @@ public class SaveTests : GameTest {
 		Assert.Equal("at home", home.Note);
 		Assert.Equal(7, token.count);
 		Assert.Same(token, home.partner);
+		Assert.Equal(new[] { token, home }, home.partners);
 		Assert.Same(home.gameObject, token.partnerObject);
 		Assert.Null(token.partner);
 		Assert.Null(Player.lastException);

@@ -421,7 +421,12 @@ public class SaveGameManager : MonoBehaviour {
 			return 0f;
 		}
 		
-		return ((float)(statIndex + dynIndex + persistIndex)) / ((float)(saveObjs.Length + dynamicSaveObjs.Count + persistentSaveObjs.Count));
+		int count = saveObjs.Length + dynamicSaveObjs.Count + persistentSaveObjs.Count;
+		if(count == 0) {
+			return 1f;
+		}
+		
+		return ((float)(statIndex + dynIndex + persistIndex)) / ((float)count);
 	}
 	
 	public void CallWhenDoneLoading(FinishedLoadingDelegate del) {
@@ -518,7 +523,7 @@ public class SaveGameManager : MonoBehaviour {
 				continue;
 			}
 			
-			Type type = (comps[0] is GameObject) ? typeof(GameObject) : typeof(UnityEngine.Component);  
+			Type type = ((item.member is FieldInfo) ? ((FieldInfo)item.member).FieldType : ((PropertyInfo)item.member).PropertyType).GetElementType();
 			
 			if(item.member is FieldInfo) {
 				if(isArray) {
@@ -540,6 +545,8 @@ public class SaveGameManager : MonoBehaviour {
 				}
 			}
 		}
+		
+		refQueue.Clear();
 	}
 	
 	public bool RestoredGame {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 // The prefabs the level code loads (Resources.Load, the pool) or keeps in inspector fields: the units of the unit table,
@@ -46,7 +47,7 @@ public static class Prefabs {
 		AnimationClip clip = new AnimationClip { name = name, length = length };
 		// events: function, parameter, time as a fraction of the length
 		for (int i = 0; i < events.Length; i += 3)
-			clip.AddEvent(new AnimationEvent { functionName = events[i], stringParameter = events[i + 1], time = float.Parse(events[i + 2]) * length });
+			clip.AddEvent(new AnimationEvent { functionName = events[i], stringParameter = events[i + 1], time = float.Parse(events[i + 2], CultureInfo.InvariantCulture) * length });
 		anim.AddClip(clip, name);
 		return clip;
 	}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -126,9 +127,11 @@ public class GuardTests : LevelTest {
 		Assert.Equal(guard.hitpoints, guard.Health);
 	}
 
-	// a melee fight starts when both reach their places, also when they are there already: no fight may hang
+	// a melee fight starts when both reach their places, also when they are there already: no fight may hang (on a
+	// device whose numbers have a decimal comma too)
 	[Fact]
 	public void AMeleeGuardTakesOnCreepAfterCreepToTheLevelsEnd() {
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Level();
 		Pick(2, "Mercenary");
 		Assert.True(RunUntil(() => Score.isLevelCompleted, 2500), "hanging: " + string.Join(", ",

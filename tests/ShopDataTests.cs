@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -35,12 +36,16 @@ public class ShopDataTests : GameTest {
 		Assert.Equal(3, ShopItemDatabase.InGameItems[InGameType.XPDrop].Count);
 		Assert.Single(ShopItemDatabase.InGameItems[InGameType.VPDrop]);
 
-		// names follow the language
+		// names follow the language; a device with decimal commas reads the tables' decimal points as well
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		GameDictionary.Language = GameLanguages.GERMAN;
 		try {
 			Assert.Equal("Endlosmodus", ShopItemDatabase.WorldUpgrades[WorldUpgradeType.EndlessMode][0].name);
 			Assert.Equal("Holzstab", ShopItemDatabase.Weapons[GuardType.Mage][0].name);
+			Assert.Equal("Eliteeinheit", ShopItemDatabase.UnitUpgrades[GuardType.Mercenary][UnitItemType.EliteUnit].name);
+			Assert.Equal(1.1f, ShopItemDatabase.WorldUpgrades[WorldUpgradeType.XPBonus][0].xpBonus);
 		} finally {
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			GameDictionary.Language = GameLanguages.ENGLISH;
 		}
 		Assert.Equal("Wooden Staff", ShopItemDatabase.Weapons[GuardType.Mage][0].name);

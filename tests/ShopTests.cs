@@ -48,6 +48,7 @@ public class ShopTests : MenuTest {
 		Assert.Equal(1, profile.currentWeapons[(int)GuardType.Mercenary]);
 		Assert.Equal("Equipped", Text("BuyWeapon"));
 		Assert.True(profile.achievements[9]);
+		Assert.Equal(1, profile.NumGuardsWithUpgradedWeapon);
 		Assert.True(Autosaved(profile));
 		// the unit's button carries its equipped weapon; the unit opens at it
 		Tap("ButtonUnits");

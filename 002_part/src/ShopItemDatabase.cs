@@ -81,9 +81,9 @@ public static class ShopItemDatabase
 
     public static TreasuryItem FindTreasuryItem(string productId)
     {
-        foreach (TreasuryType type in treasuryItems.Keys)
+        foreach (TreasuryType type in TreasuryItems.Keys)
         {
-            foreach (TreasuryItem item in treasuryItems[type])
+            foreach (TreasuryItem item in TreasuryItems[type])
             {
                 if (item.productId == productId)
                     return item;
@@ -92,9 +92,9 @@ public static class ShopItemDatabase
         return null;
     }
 
-    public static int NumTreasuryItems { get { return treasuryItems.Count; } }
-    public static int NumXPItems { get { return treasuryItems[TreasuryType.XPBonus].Count;}}
-    public static int NumVPItems { get { return treasuryItems[TreasuryType.VPBonus].Count; } }
+    public static int NumTreasuryItems { get { return TreasuryItems.Count; } }
+    public static int NumXPItems { get { return TreasuryItems[TreasuryType.XPBonus].Count;}}
+    public static int NumVPItems { get { return TreasuryItems[TreasuryType.VPBonus].Count; } }
 
     static void ParseValues()
     {
@@ -123,6 +123,7 @@ public static class ShopItemDatabase
 
     static void HandleLanguageChanged(object sender, EventArgs args)
     {
+        ParseItems();
         ParseWeaponsAndSkills();
         ParseWorldUpgrades();
     }
@@ -286,11 +287,11 @@ public static class ShopItemDatabase
 
     public static Rect GetHonorPointUvs(int level)
     {
-        return inGameItems[InGameType.XPDrop][level].uvs;
+        return InGameItems[InGameType.XPDrop][level].uvs;
     }
 
     public static Rect GetVPPointUvs(int level)
     {
-        return inGameItems[InGameType.VPDrop][level].uvs;
+        return InGameItems[InGameType.VPDrop][level].uvs;
     }
 }

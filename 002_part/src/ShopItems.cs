@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ShopItem
@@ -54,10 +55,10 @@ public class ShopItem
         {
             uvs = new Rect();
 
-            uvs.x = float.Parse(row["UVx"]);
-            uvs.y = float.Parse(row["UVy"]);
-            uvs.width = float.Parse(row["UVw"]);
-            uvs.height = float.Parse(row["UVh"]);
+            uvs.x = float.Parse(row["UVx"], CultureInfo.InvariantCulture);
+            uvs.y = float.Parse(row["UVy"], CultureInfo.InvariantCulture);
+            uvs.width = float.Parse(row["UVw"], CultureInfo.InvariantCulture);
+            uvs.height = float.Parse(row["UVh"], CultureInfo.InvariantCulture);
         }
     }
     public Price Price
@@ -106,7 +107,7 @@ public class ShopItemValues : ShopItem
     {
         defense = int.Parse(row[SkillsColName.Defense.ToString()]);
         attack = int.Parse(row[SkillsColName.Attack.ToString()]);
-        radius = float.Parse(row[SkillsColName.Radius.ToString()]);
+        radius = float.Parse(row[SkillsColName.Radius.ToString()], CultureInfo.InvariantCulture);
     }
 }
 public class SkillValues : ShopItemValues
@@ -137,12 +138,12 @@ public class WeaponValues : ShopItemValues
     public WeaponValues(Dictionary<string, string> row)
         : base(row)
     {
-        attackTime = float.Parse(row[SkillsColName.AttackTime.ToString()]);
-        chanceOfCritical = float.Parse(row[SkillsColName.CriticalHitChance.ToString()]);
-        slowDuration = float.Parse(row[SkillsColName.SlowDuration.ToString()]);
-        slowChance = float.Parse(row[SkillsColName.SlowChance.ToString()]);
-        slowRate = float.Parse(row[SkillsColName.SlowRate.ToString()]);
-        chanceOfDrop = float.Parse(row[SkillsColName.ChanceOfDrop.ToString()]);
+        attackTime = float.Parse(row[SkillsColName.AttackTime.ToString()], CultureInfo.InvariantCulture);
+        chanceOfCritical = float.Parse(row[SkillsColName.CriticalHitChance.ToString()], CultureInfo.InvariantCulture);
+        slowDuration = float.Parse(row[SkillsColName.SlowDuration.ToString()], CultureInfo.InvariantCulture);
+        slowChance = float.Parse(row[SkillsColName.SlowChance.ToString()], CultureInfo.InvariantCulture);
+        slowRate = float.Parse(row[SkillsColName.SlowRate.ToString()], CultureInfo.InvariantCulture);
+        chanceOfDrop = float.Parse(row[SkillsColName.ChanceOfDrop.ToString()], CultureInfo.InvariantCulture);
     }
 }
 
@@ -156,10 +157,10 @@ public class WorldUpgradeValues : ShopItem
     public WorldUpgradeValues(Dictionary<string, string> row)
         : base(row)
     {
-        xpBonus = float.Parse(row[WorldUpgradesColName.XPBonus.ToString()]);
+        xpBonus = float.Parse(row[WorldUpgradesColName.XPBonus.ToString()], CultureInfo.InvariantCulture);
         worldUpgradeType = (WorldUpgradeType)Enum.Parse(typeof(WorldUpgradeType), row[WorldUpgradesColName.UpgradeType.ToString()]);
-        xpLifetime = float.Parse(row[WorldUpgradesColName.PointsDruability.ToString()]);
-        xpChance = float.Parse(row[WorldUpgradesColName.ChanceOfDrop.ToString()]) / 100;
+        xpLifetime = float.Parse(row[WorldUpgradesColName.PointsDruability.ToString()], CultureInfo.InvariantCulture);
+        xpChance = float.Parse(row[WorldUpgradesColName.ChanceOfDrop.ToString()], CultureInfo.InvariantCulture) / 100;
     }
 }
 
@@ -180,11 +181,11 @@ public class TreasuryItem
         treasuryType = (TreasuryType)Enum.Parse(typeof(TreasuryType), row["TreasuryType"]);
         vp = int.Parse(row["VP"]);
         xp = int.Parse(row["XP"]);
-        price = float.Parse(row["Price"]);
-        float uvx = float.Parse(row["UVx"]);
-        float uvy = float.Parse(row["UVy"]);
-        float uvw = float.Parse(row["UVw"]);
-        float uvh = float.Parse(row["UVh"]);
+        price = float.Parse(row["Price"], CultureInfo.InvariantCulture);
+        float uvx = float.Parse(row["UVx"], CultureInfo.InvariantCulture);
+        float uvy = float.Parse(row["UVy"], CultureInfo.InvariantCulture);
+        float uvw = float.Parse(row["UVw"], CultureInfo.InvariantCulture);
+        float uvh = float.Parse(row["UVh"], CultureInfo.InvariantCulture);
 
         uvs = new Rect(uvx, uvy, uvw, uvh);
 
@@ -208,14 +209,14 @@ public class UnitItem : ShopItem
         switch (itemType)
         {
             case UnitItemType.Resurrection:
-                recoveryRate = float.Parse(row["RecoveryRate"]);
+                recoveryRate = float.Parse(row["RecoveryRate"], CultureInfo.InvariantCulture);
                 break;
             case UnitItemType.EliteUnit:
-                chanceAdditionalAttack = float.Parse(row["ChanceAdditionalAttack"]);
+                chanceAdditionalAttack = float.Parse(row["ChanceAdditionalAttack"], CultureInfo.InvariantCulture);
                 additionalDamage = int.Parse(row["AdditionalDamage"]);
                 break;
             case UnitItemType.MobileInfantry:
-                cashback = float.Parse(row["MoneyBack"]);
+                cashback = float.Parse(row["MoneyBack"], CultureInfo.InvariantCulture);
                 break;
         }
     }
@@ -256,10 +257,10 @@ public class InGameItem
     {
         uvs = new Rect();
 
-        uvs.x = float.Parse(row["UVx"]);
-        uvs.y = float.Parse(row["UVy"]);
-        uvs.width = float.Parse(row["UVw"]);
-        uvs.height = float.Parse(row["UVh"]);
+        uvs.x = float.Parse(row["UVx"], CultureInfo.InvariantCulture);
+        uvs.y = float.Parse(row["UVy"], CultureInfo.InvariantCulture);
+        uvs.width = float.Parse(row["UVw"], CultureInfo.InvariantCulture);
+        uvs.height = float.Parse(row["UVh"], CultureInfo.InvariantCulture);
         level = int.Parse(row["Level"]);
         type = (InGameType)(System.Enum.Parse(typeof(InGameType), row["Type"]));
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 // One row of the unit table (TextAssets/units; columns named after UnitValueNames): a unit type at one level.
 public class UnitValues {
@@ -43,7 +44,7 @@ public class UnitValues {
 	}
 	
 	protected static float Get(Dictionary<string, string> row, UnitValueNames column) {
-		return float.Parse(row[column.ToString()]);
+		return float.Parse(row[column.ToString()], CultureInfo.InvariantCulture);
 	}
 	
 	private static object GetEnum(Dictionary<string, string> row, UnitValueNames column, Type type) {

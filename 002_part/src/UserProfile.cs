@@ -278,7 +278,8 @@ public class UserProfile
             int count = 0;
             for(int i = 0;i < availableWeapons.GetLength(0); i++)
             {
-                for(int j = 0; j < availableWeapons.GetLength(1); j++)
+                //weapon 0 is the starting weapon every guard has
+                for(int j = 1; j < availableWeapons.GetLength(1); j++)
                 {
                     if (availableWeapons[i, j])
                     {

@@ -103,7 +103,11 @@ public class LevelCaching : MonoBehaviour {
 		yield return download;
 		Debug.Log("done loading");
 		bundle = download.assetBundle;
-		success = true;
+		success = download.error == null;
+		if (!success)
+		{
+			isConnected = false;
+		}
 		OnFinished();
 	}
 }

@@ -34,6 +34,7 @@ public class LevelLoader : MonoBehaviour
 	void HandleLevelCachingInstanceFinished (object sender, EventArgs e)
 	{
 		bundleLoaded = true;
+		LevelCaching.Instance.Finished -= new System.EventHandler(HandleLevelCachingInstanceFinished);
 	}
 	
 	void Update() {

@@ -246,6 +246,7 @@ public class Tutorial : MonoBehaviour
             else
             {
                 state = State.ShowTapTower;
+                towerSlot.RadialClosed -= HandleTowerSlotRadialMenuClosed;
                 towerSlot.TowerTapped += HandleTowerSlotTowerTapped;
             }
         }
@@ -267,6 +268,7 @@ public class Tutorial : MonoBehaviour
             else
             {
                 state = State.ShowUpgradeTower;
+                towerSlot.RadialClosed -= HandleTowerSlotRadialMenuClosed;
                 towerSlot.TowerTapped += HandleTowerSlotTowerTapped;
             }
         }

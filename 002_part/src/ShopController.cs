@@ -257,6 +257,7 @@ public partial class ShopController : AXMenuActionListener
         }
         else if (button.action == "TapJoyOfferWall")
         {
+            GetComponent<TapjoyWrapper>().TapPointsReceived -= HandleTapPointsReceived;
             GetComponent<TapjoyWrapper>().TapPointsReceived += HandleTapPointsReceived;
             GetComponent<TapjoyWrapper>().ShowOfferWall();
         }

@@ -96,12 +96,12 @@ public class ShopMenu : MonoBehaviour {
     if(submenu == SubMenu.Units) {
       GUILayout.BeginHorizontal();
       DisplayUnitInfo();
-      DisplayUpgradeArea(0, 0, UpgradeAbility.Damage);
+      DisplayUpgradeArea((int)upgradeArea.width, (int)upgradeArea.height, UpgradeAbility.Damage);
 
       if(selectedUnitValues.attackType == AttackType.Ranged) {
-        DisplayUpgradeArea(0, 0, UpgradeAbility.Range);
+        DisplayUpgradeArea((int)upgradeArea.width, (int)upgradeArea.height, UpgradeAbility.Range);
       } else {
-        DisplayUpgradeArea(0, 0, UpgradeAbility.Survival);
+        DisplayUpgradeArea((int)upgradeArea.width, (int)upgradeArea.height, UpgradeAbility.Survival);
       }
       GUILayout.EndHorizontal();
     } else if(submenu == SubMenu.Upgrades) {

@@ -382,6 +382,7 @@ public partial class ShopController : AXMenuActionListener
             Debug.Log("EXIT SHOP");
             if (showFeaturedApp && TapjoyWrapper.hasFeaturedApp)
             {
+                GetComponent<TapjoyWrapper>().TapPointsReceived -= HandleTapPointsReceived;
                 GetComponent<TapjoyWrapper>().TapPointsReceived += HandleTapPointsReceived;
                 GetComponent<TapjoyWrapper>().ShowPreloadedFeaturedApp();
                 showFeaturedApp = false;

@@ -66,17 +66,21 @@ public class DebugComponentTests : GameTest {
 		Assert.Equal(1, emitter.emitCount);
 	}
 
-	// it fades in at its start (a step a frame's time, logged), shows for showTime, then fades out
+	// it fades in at its start (a step a frame, logged) to its colour's alpha of 0.5, shows for showTime, then fades out
 	[Fact]
 	public void ScreenFadeFadesInShowsAndFadesOut() {
-		On<ScreenFade>("Fade");
+		ScreenFade fade = On<ScreenFade>("Fade");
 		Player.Frame();
+		Assert.Single(Player.log);
+		Player.Run(1);
 		int steps = Player.log.Count;
 		Assert.InRange(steps, 30, 31);
+		Assert.Equal(0.5f, fade.color.a);
 		Player.Run(2.9f);
 		Assert.Equal(steps, Player.log.Count);
-		Player.Run(0.2f);
+		Player.Run(1.2f);
 		Assert.Equal(2 * steps, Player.log.Count);
+		Assert.Equal(0, fade.color.a);
 	}
 
 	// the old OnGUI shop: pick a unit and see its values from the unit table

@@ -22,12 +22,12 @@ public class ScreenFade : MonoBehaviour
 
     private IEnumerator FadeInOut()
     {
-        FadeColor(color, fadeTime, Fade.In);
+        yield return StartCoroutine(FadeColor(color, fadeTime, Fade.In));
         yield return new WaitForSeconds(showTime);
-        FadeColor(color, fadeTime, Fade.Out);
+        yield return StartCoroutine(FadeColor(color, fadeTime, Fade.Out));
     }
 
-    private void FadeColor(Color color, float timer, Fade fadeType)
+    private IEnumerator FadeColor(Color color, float timer, Fade fadeType)
     {
         float alpha, opacity, rate;
         float normalizedTime = 0;
@@ -52,7 +52,8 @@ public class ScreenFade : MonoBehaviour
             float c = color.a;
 
             Debug.Log("I got here" + c + rate + timer + normalizedTime);
-            c = Mathf.Lerp(alpha, opacity, normalizedTime) * 0.5f;
+            this.color.a = Mathf.Lerp(alpha, opacity, normalizedTime) * 0.5f;
+            yield return null;
         }
     }
 }

@@ -44,6 +44,19 @@ public class TextTests : GameTest {
 		Assert.Null(Player.lastException);
 	}
 
+	// a new CharsPerLine wraps the text and its shadow, also on a label not shown yet; below 0 nothing is wrapped
+	[Fact]
+	public void CharsPerLineWrapsTheTextAndItsShadowAndBelowZeroNothing() {
+		string text = GameDictionary.GetKey(DictKey.labelExitWarning);
+		XMenuLabel label = null;
+		Kit.Scene(() => label = Kit.Label("LabelWarning", null, text, -1, 0, false))();
+		label.CharsPerLine = 20;
+		Wrapped(text, 20, Shown(label));
+		Assert.Equal(Shown(label), Shown(label, "Shadow"));
+		label.CharsPerLine = -1;
+		Assert.Equal(text, Shown(label, "Shadow"));
+	}
+
 	[Fact]
 	public void BothLanguagesHaveEveryKeyWithItsLines() {
 		Assert.True(GameDictionary.CheckDictKeys(), string.Join("\n", Player.log));

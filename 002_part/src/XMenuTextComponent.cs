@@ -260,7 +260,11 @@ public class XMenuTextComponent : MonoBehaviour
 			if ( charsPerLine != value )
 			{
 				charsPerLine = value;
-				text.text = WrapText( unwrappedText );
+				if ( TextComponent != null ) {
+					text.text = WrapText( unwrappedText );
+					if ( textShadow != null )
+						textShadow.text = text.text;
+				}
 			}
 		}
 	}
@@ -324,7 +328,7 @@ public class XMenuTextComponent : MonoBehaviour
 	{
 		if ( dictKey != DictKey.None )
 		{
-			Text = GameDictionary.GetKey( dictKey );
+			SetText();
 		}
 	}
 	
@@ -344,7 +348,7 @@ public class XMenuTextComponent : MonoBehaviour
 		retVal = String.Empty;
 		
 		//nothing to do here
-		if ( charsPerLine == 0 ) {
+		if ( charsPerLine <= 0 ) {
 			return input;
 		}
 		

@@ -84,6 +84,7 @@ public class TextTests : GameTest {
 			GameDictionary.Load(GameLanguages.ENGLISH);
 			Assert.Equal("", GameDictionary.GetKey(DictKey.buttonsBack));
 			Assert.Null(GameDictionary.GetLines(DictKey.buttonsBack));
+			Assert.Equal("", GameDictionary.GetLine(DictKey.buttonsBack, 0));
 			Assert.Contains("Error: Couldn't find key buttonsBack in ENGLISH", Player.log);
 			Assert.False(GameDictionary.CheckDictKeys());
 		} finally {

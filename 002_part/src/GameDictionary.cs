@@ -56,7 +56,7 @@ public static class GameDictionary
 	
 	
 	private static Regex pKey = new Regex("^#(?<key>[^#\\n]+)");
-	private static Regex pEmpty = new Regex(@"^\W*$");
+	private static Regex pEmpty = new Regex(@"^\s*$");
 	
 	
 	public static void Load(GameLanguages lang)
@@ -101,6 +101,7 @@ public static class GameDictionary
 				catch(ArgumentException)
 				{
 					Debug.LogWarning("Key " + m.Groups["key"].Value + " doesn't exist in DictKey enum!");
+					key = DictKey.None;
 					continue;
 				}
 					
@@ -156,7 +157,7 @@ public static class GameDictionary
 	public static string GetLine(DictKey key, int line)
 	{
 		string[] lines =  GetLines(key);
-		return lines[line];
+		return lines != null ? lines[line] : string.Empty;
 	}
 	
 	public static string GetText(DictKey key)

@@ -61,4 +61,14 @@ public class SpriteTests : GameTest {
 		Assert.True(shared.renderer.enabled);
 		Assert.Equal(3, XMen.Length);
 	}
+
+	// an empty materials array (as the editor stores none) registers nothing
+	[Fact]
+	public void ASpriteWithNoMaterialIsLeftOut() {
+		XSprite sprite = Sprite(null, 0, 0, 0);
+		sprite.materials = new Material[0];
+		Player.Frame();
+		Assert.Empty(XMen);
+		Assert.Null(Player.lastException);
+	}
 }

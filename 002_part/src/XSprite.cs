@@ -137,6 +137,9 @@ public class XSprite : MonoBehaviour
 	
 	private void AdjustAspectRation()
 	{		
+		if ( materials == null || materials.Length == 0 )
+			return;
+		
 		Vector3 scale = transform.lossyScale;
 		
 		float width  = CurrentMaterial.mainTexture.width * ( uvMax.x - uvMin.x );
@@ -174,7 +177,7 @@ public class XSprite : MonoBehaviour
 		
 		superman = SuperMan.Instance;
 		
-		if ( materials != null ) {
+		if ( materials != null && materials.Length > 0 ) {
 			//only register sprite if it has a material!
 			superman.RegisterSprite( this );
 			isRegistered = true;

@@ -12,7 +12,7 @@ public class GUIElements
         Rect renderBar = barArea;
         renderBar.width *= progress;
         GUILayout.BeginArea(renderBar);
-        GUI.DrawTexture(renderBar, bar);
+        GUI.DrawTexture(new Rect(0,0,renderBar.width, renderBar.height), bar);
         GUILayout.EndArea();
         GUILayout.Label(text, textStyle);
         GUILayout.EndArea();

@@ -105,6 +105,16 @@ public class GuardTests : LevelTest {
 		Assert.Null(creep.GetComponent<StatePoisoned>());
 	}
 
+	// the weapon takes its attack time off the guard's: the Musketeer's best one (0.18) waits 1.32 s, not 1.5 s
+	[Fact]
+	public void AWeaponShortensTheGuardsAttackTime() {
+		Level(setup: p => p.currentWeapons[(int)GuardType.Musketeer] = 9);
+		Guard musketeer = Put<Guard>(UnitType.Guard, (int)GuardType.Musketeer, 0);
+		Player.Frame();
+		musketeer.Behaviour.FindTarget(new List<Unit> { Put<Creep>(UnitType.Creep, (int)CreepType.Huge, 1) });
+		Assert.Equal(1.32f, musketeer.GetComponent<TimedEvent>().interval, 3);
+	}
+
 	// a dead guard can be neither sold nor upgraded; it comes back at its recovery rate
 	[Fact]
 	public void AGuardThatDiesRecoversAtItsSlot() {

@@ -295,15 +295,15 @@ public abstract class AUnitBehaviour : MonoBehaviour
 				animController.ForcePlay (AnimationName.attack);
 			}
 			motor.FaceUnit (unit.Target);
-			if (unit.attackTime > Time.deltaTime) {
-				isAttackBlocked = true;
-				float attackTime = unit.attackTime;
-				if (unit is Guard) {
-					attackTime -= (unit as Guard).Weapon.Values.attackTime;
-				}
-				TimedEvent.FireTimedEvent (gameObject, RecoverAttack, unit.attackTime);
+			float attackTime = unit.attackTime;
+			if (unit is Guard) {
+				attackTime -= (unit as Guard).Weapon.Values.attackTime;
 			}
-			yield return new WaitForSeconds (unit.attackTime);
+			if (attackTime > Time.deltaTime) {
+				isAttackBlocked = true;
+				TimedEvent.FireTimedEvent (gameObject, RecoverAttack, attackTime);
+			}
+			yield return new WaitForSeconds (attackTime);
 		}
 		// just for the fun of it throw everything behind us and start walking
 		state = BehaviourState.Patrol;

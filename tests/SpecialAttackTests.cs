@@ -29,6 +29,20 @@ public class SpecialAttackTests : LevelTest {
 		Assert.InRange(button.status, 0, 0.1f);
 	}
 
+	// a dead guard's button stays hidden while it charges, and charges again when the guard is back
+	[Fact]
+	public void ADeadGuardsButtonStaysDisabled() {
+		Level(setup: p => Special(p, GuardType.Musketeer));
+		Pick(2, "Musketeer");
+		SpecialAttackButton button = Slot(2).SpecialAttackButton;
+		Player.Frame();
+		Hit(Slot(2).Guard, DamageType.Standard, 1000);
+		Player.Run(1);
+		Assert.Equal(SpecialButtonState.Disabled, button.State);
+		Assert.True(RunUntil(() => !Slot(2).Guard.isDead, 300));
+		Assert.Equal(SpecialButtonState.Charging, button.State);
+	}
+
 	// the Tank charges by the damage it takes (after its defence); its attack holds the creeps it stands in front of
 	[Fact]
 	public void TheTankChargesByDamageTakenAndBlocksTheCreepsAhead() {

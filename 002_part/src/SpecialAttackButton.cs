@@ -107,7 +107,7 @@ public class SpecialAttackButton : MonoBehaviour {
             }
         }
 
-        if (state != SpecialButtonState.Charging && status != 1 && !guard.Behaviour.isSpecialAttackActive) {
+        if (state != SpecialButtonState.Charging && state != SpecialButtonState.Disabled && status != 1 && !guard.Behaviour.isSpecialAttackActive) {
             State = SpecialButtonState.Charging;
         }
 

@@ -47,6 +47,20 @@ public class SecondChanceTests : LevelTest {
 		Reaches("XWinLoseMenu");
 	}
 
+	// the older popup with no chance and too few VP closes once and the game is over
+	[Fact]
+	public void TheOlderPopupWithoutAChanceClosesAndTheGameIsOver() {
+		Level();
+		GameObject root = new GameObject("OldPopup");
+		root.active = false;
+		root.AddComponent<SecondTryPopup>().controller = controller;
+		root.SetActiveRecursively(true);
+		Player.Frame();
+		Assert.False(root.active);
+		Assert.Equal(1, Time.timeScale);
+		Reaches("XWinLoseMenu");
+	}
+
 	// the older popup of GUITextures: Ok buys a chance with VP, then Ok uses it
 	[Fact]
 	public void TheOlderPopupBuysAChanceAndThenUsesIt() {

@@ -84,6 +84,7 @@ public class SecondTryPopup : MonoBehaviour
         }
         else if (CurrentState == PopupState.Cancel)
         {
+            Close();
             controller.GameOver();
         }
     }

@@ -98,7 +98,7 @@ public class SecondTryPopup : MonoBehaviour
         {
             CurrentState = PopupState.UseItem;
         }
-        else if (GameDataManager.VP > ShopItemDatabase.WorldUpgrades[WorldUpgradeType.SecondChance][0].Price.amount)
+        else if (GameDataManager.VP >= ShopItemDatabase.WorldUpgrades[WorldUpgradeType.SecondChance][0].Price.amount)
         {
             CurrentState = PopupState.BuyItem;
         }

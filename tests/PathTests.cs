@@ -73,6 +73,15 @@ public class PathTests : GameTest {
 		Assert.True(motor.Position == new PathPosition(b, a, 0.5f));
 	}
 
+	// a negative acceleration slows the unit down
+	[Fact]
+	public void ANegativeAccelerationSlowsAUnitDown() {
+		UnitMover motor = GameObjectPool.Instance.GetInstance("Unit-tiny", false).GetComponent<UnitMover>();
+		motor.Acceleration = -1;
+		Player.Run(1);
+		Assert.InRange(motor.Speed, 0.9f, 1.1f);
+	}
+
 	[Fact]
 	public void ThePathfinderTakesTheShorterOfTwoRoutesNotTheOneWithFewerPoints() {
 		Assert.Equal(new[] { a, b, c, g }, Walk(Pathfinder.Instance.GetPath(a, g)));

@@ -144,7 +144,7 @@ public class UnitMover : MonoBehaviour
 		speed += acceleration * Time.deltaTime;
 		if(speed > unit.speed)
 			speed = unit.speed;
-		if(speed > 0f && speed < unit.speed)
+		if(speed > 0f && speed < unit.speed && acceleration >= 0f)
 			speed = unit.speed;
 			
 		if(IsMoving)

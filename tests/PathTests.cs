@@ -73,6 +73,19 @@ public class PathTests : GameTest {
 		Assert.True(motor.Position == new PathPosition(b, a, 0.5f));
 	}
 
+	// a unit on a-b chases one standing on c-g along the way to it, not to the end of its last move
+	[Fact]
+	public void AUnitChasesAnotherOnAnotherSegment() {
+		UnitMover hunter = GameObjectPool.Instance.GetInstance("Unit-tiny", false).GetComponent<UnitMover>();
+		UnitMover prey = GameObjectPool.Instance.GetInstance("Unit-tiny", false).GetComponent<UnitMover>();
+		hunter.Position = a.Position;
+		hunter.MoveToPosition(new PathPosition(a, b, 0.5f));
+		Assert.True(RunUntil(() => !hunter.IsMoving, 150));
+		prey.Position = new PathPosition(c, g, 0.5f);
+		hunter.MoveToUnit(prey.Unit);
+		Assert.True(RunUntil(() => hunter.transform.position == prey.transform.position, 150));
+	}
+
 	// a negative acceleration slows the unit down
 	[Fact]
 	public void ANegativeAccelerationSlowsAUnitDown() {

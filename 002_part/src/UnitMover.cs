@@ -334,6 +334,7 @@ public class UnitMover : MonoBehaviour
 				if(!target.motor.Position.OnSameSegment(Position)) // Only recalculate the path if we aren't allready there:
 				{
 					path = Pathfinder.Instance.GetPath(Position, target.motor.Position);
+					targetPosition = target.motor.Position;
 					lastPathPoint = target.motor.Position.prevPathPoint;
 				}
 			}

@@ -350,13 +350,14 @@ public class UnitMover : MonoBehaviour
 				if(Vector3.Distance(target.motor.transform.position, transform.position) < stepDistance)
 				{
 					Position = target.motor.Position;
-					yield break;
+					break;
 				}
 				else
 					FollowPathUpdate();
 			}					
 			yield return 0;
 		}
+		isMoving = false;
 	}
 	
 	private bool FollowPathUpdate()

@@ -193,6 +193,7 @@ public class UnitMover : MonoBehaviour
 	{
 		StopAllCoroutines();
 		isMoving = false;
+		moveState = MoveState.Stopped;
 		PositionReached -= HandlePositionReached;
 	}
 	

@@ -144,7 +144,7 @@ public class UnitMover : MonoBehaviour
 		speed += acceleration * Time.deltaTime;
 		if(speed > unit.speed)
 			speed = unit.speed;
-		if(speed > 0f && speed < unit.speed)
+		if(speed > 0f && speed < unit.speed && acceleration >= 0f)
 			speed = unit.speed;
 			
 		if(IsMoving)
@@ -193,6 +193,7 @@ public class UnitMover : MonoBehaviour
 	{
 		StopAllCoroutines();
 		isMoving = false;
+		moveState = MoveState.Stopped;
 		PositionReached -= HandlePositionReached;
 	}
 	
@@ -334,6 +335,7 @@ public class UnitMover : MonoBehaviour
 				if(!target.motor.Position.OnSameSegment(Position)) // Only recalculate the path if we aren't allready there:
 				{
 					path = Pathfinder.Instance.GetPath(Position, target.motor.Position);
+					targetPosition = target.motor.Position;
 					lastPathPoint = target.motor.Position.prevPathPoint;
 				}
 			}
@@ -349,13 +351,14 @@ public class UnitMover : MonoBehaviour
 				if(Vector3.Distance(target.motor.transform.position, transform.position) < stepDistance)
 				{
 					Position = target.motor.Position;
-					yield break;
+					break;
 				}
 				else
 					FollowPathUpdate();
 			}					
 			yield return 0;
 		}
+		isMoving = false;
 	}
 	
 	private bool FollowPathUpdate()

@@ -3,13 +3,8 @@ using System.Collections;
 
 public class ComponentMemberListComparer : IComparer
 {
-	private static ComponentMemberList l1;
-	private static ComponentMemberList l2;
-
 	int IComparer.Compare (object a, object b)
 	{
-		ComponentMemberListComparer.l1 = (ComponentMemberList)a;
-		ComponentMemberListComparer.l2 = (ComponentMemberList)b;
-		return ComponentMemberListComparer.l1.name.CompareTo (ComponentMemberListComparer.l2.name);
+		return ((ComponentMemberList)a).name.CompareTo (((ComponentMemberList)b).name);
 	}
 }

@@ -284,17 +284,17 @@ public class SaveGameManager : MonoBehaviour {
 	
 	protected void PrepareList() {
 		
-		GameDataSaver go;
+		GameDataSaver gds;
 		
 		if(saveObjs != null) {
 			ArrayList newList = new ArrayList();
 			for(int i = 0; i < saveObjs.Length; i++) {
-				go = (GameDataSaver)saveObjs[i];
-				if(go != null && go.gameObject != null) {
-					if(go.ObjGUID == Guid.Empty) {
-						go.ObjGUID = Guid.NewGuid();
+				gds = saveObjs[i];
+				if(gds != null && gds.gameObject != null) {
+					if(gds.ObjGUID == Guid.Empty) {
+						gds.ObjGUID = Guid.NewGuid();
 					}
-					newList.Add(go);
+					newList.Add(gds);
 				}
 			}
 			
@@ -302,37 +302,37 @@ public class SaveGameManager : MonoBehaviour {
 		}
 	
 		for(int i = 0; i < dynamicSaveObjs.Count; i++) {
-			go = (GameDataSaver)dynamicSaveObjs[i];
+			gds = (GameDataSaver)dynamicSaveObjs[i];
 			
-			if(go == null) {
+			if(gds == null) {
 				dynamicSaveObjs.RemoveAt(i);
 				i--;
 			}
-			else if(go.gameObject == null)
+			else if(gds.gameObject == null)
 			{
 				dynamicSaveObjs.RemoveAt(i);
 				i--;
 			}
-			else if(go.ObjGUID == Guid.Empty)
+			else if(gds.ObjGUID == Guid.Empty)
 			{
-				go.ObjGUID = Guid.NewGuid();
+				gds.ObjGUID = Guid.NewGuid();
 			}
 		}
 		
 		for(int i = 0; i < persistentSaveObjs.Count; i++) {
-			go = (GameDataSaver)persistentSaveObjs[i];
-			if(go == null) {
+			gds = (GameDataSaver)persistentSaveObjs[i];
+			if(gds == null) {
 				persistentSaveObjs.RemoveAt(i);
 				i--;
 			}
-			else if(go.gameObject == null)
+			else if(gds.gameObject == null)
 			{
 				persistentSaveObjs.RemoveAt(i);
 				i--;
 			}
-			else if(go.ObjGUID == Guid.Empty) 
+			else if(gds.ObjGUID == Guid.Empty) 
 			{
-				go.ObjGUID = Guid.NewGuid();
+				gds.ObjGUID = Guid.NewGuid();
 			}
 		}
 	}
@@ -487,7 +487,7 @@ public class SaveGameManager : MonoBehaviour {
 	
 	protected void ResolveReferences() {
 		REF_QUEUE_ITEM item;
-		GameDataSaver refCOmp;
+		GameDataSaver refComp;
 		object component;
 		ArrayList comps = new ArrayList();
 		bool isArray = false;
@@ -506,12 +506,12 @@ public class SaveGameManager : MonoBehaviour {
 			}
 			
 			for(int r = 0; r < item.IDs.Length; r++) {
-				refCOmp = FindObjectByGUID(item.IDs[r].objGUID);
-				if(refCOmp == null) {
+				refComp = FindObjectByGUID(item.IDs[r].objGUID);
+				if(refComp == null) {
 					continue;
 				}
 				
-				component = refCOmp.GetComponentAt(item.IDs[r].componentIndex);
+				component = refComp.GetComponentAt(item.IDs[r].componentIndex);
 				if(component == null) {
 					continue;
 				}

@@ -52,14 +52,14 @@ namespace BinPacker
             }
             else
             {
-                var db_NodeFit = childs[0].Insert(node);
+                var fit = childs[0].Insert(node);
 
-                if (db_NodeFit == null)
+                if (fit == null)
                 {
-                    db_NodeFit = childs[1].Insert(node);
+                    fit = childs[1].Insert(node);
                 }
 
-                return db_NodeFit;
+                return fit;
             }
         }
 

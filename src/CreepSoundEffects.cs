@@ -9,7 +9,7 @@ public class CreepSoundEffects : MonoBehaviour
 	public AudioClip attack;		
 	public AudioClip die;
 	
-	private GameObject obj;
+	private GameObject owner;
 	
 	public bool soundOn = true;
 	
@@ -17,8 +17,8 @@ public class CreepSoundEffects : MonoBehaviour
 	{
 		if(gameObject.GetComponent("AudioSource")==null)
 		{
-			obj = this.gameObject;
-			obj.AddComponent("AudioSource");
+			owner = this.gameObject;
+			owner.AddComponent("AudioSource");
 		}
 	}
 	

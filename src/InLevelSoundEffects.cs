@@ -17,7 +17,7 @@ public class InLevelSoundEffects : MonoBehaviour
 	public AudioClip cheer;
 	public AudioClip scream;
 	
-	private GameObject obj;
+	private GameObject owner;
 	
 	public bool soundOn = true;
 	
@@ -25,8 +25,8 @@ public class InLevelSoundEffects : MonoBehaviour
 	{
 		if(gameObject.GetComponent("AudioSource")==null)
 		{
-			obj = this.gameObject;
-			obj.AddComponent("AudioSource");
+			owner = this.gameObject;
+			owner.AddComponent("AudioSource");
 		}
 	}
 	

@@ -10,7 +10,7 @@ public class PathSoundEffects : MonoBehaviour
 	public AudioClip creepExit;
 	
 	
-	private GameObject obj;
+	private GameObject owner;
 	
 	public bool soundOn = true;
 	
@@ -18,8 +18,8 @@ public class PathSoundEffects : MonoBehaviour
 	{
 		if(gameObject.GetComponent("AudioSource")==null)
 		{
-			obj = this.gameObject;
-			obj.AddComponent("AudioSource");
+			owner = this.gameObject;
+			owner.AddComponent("AudioSource");
 		}
 	}
 	

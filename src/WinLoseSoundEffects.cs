@@ -8,7 +8,7 @@ public class WinLoseSoundEffects : MonoBehaviour
 {	
 	
 	public AudioClip currentSound;
-	private GameObject obj;
+	private GameObject owner;
 	
 	public bool soundOn = true;
 	
@@ -16,8 +16,8 @@ public class WinLoseSoundEffects : MonoBehaviour
 	{
 		if(gameObject.GetComponent("AudioSource")==null)
 		{
-			obj = this.gameObject;
-			obj.AddComponent("AudioSource");
+			owner = this.gameObject;
+			owner.AddComponent("AudioSource");
 		}
 		PlaySound(currentSound);
 	}

@@ -15,25 +15,25 @@ public class InstantiateGuards : MonoBehaviour {
     Instantiate(prefab);
 
     yield return new WaitForSeconds(interval);
-    UnitFactory.Instance.GetUnit(UnitType.Guard, 1, 0);
+    UnitFactory.Instance.GetUnit(UnitType.Guard, (int)GuardType.Musketeer, 0);
 
     yield return new WaitForSeconds(interval);
-    UnitFactory.Instance.GetUnit(UnitType.Guard, 5, 0);
+    UnitFactory.Instance.GetUnit(UnitType.Guard, (int)GuardType.Assassin, 0);
 
     yield return new WaitForSeconds(interval);
-    UnitFactory.Instance.GetUnit(UnitType.Guard, 1, 0);
+    UnitFactory.Instance.GetUnit(UnitType.Guard, (int)GuardType.Musketeer, 0);
 
     yield return new WaitForSeconds(interval);
-    UnitFactory.Instance.GetUnit(UnitType.Guard, 5, 0);
+    UnitFactory.Instance.GetUnit(UnitType.Guard, (int)GuardType.Assassin, 0);
 
     yield return new WaitForSeconds(interval);
-    UnitFactory.Instance.GetUnit(UnitType.Guard, 0, 0);
+    UnitFactory.Instance.GetUnit(UnitType.Guard, (int)GuardType.Mercenary, 0);
 
     yield return new WaitForSeconds(interval);
-    UnitFactory.Instance.GetUnit(UnitType.Guard, 0, 0);
+    UnitFactory.Instance.GetUnit(UnitType.Guard, (int)GuardType.Mercenary, 0);
 
     yield return new WaitForSeconds(interval);
-    UnitFactory.Instance.GetUnit(UnitType.Creep, 2, 0);
+    UnitFactory.Instance.GetUnit(UnitType.Creep, (int)CreepType.Huge, 0);
 
     yield return new WaitForSeconds(interval);
   }

@@ -73,13 +73,13 @@ public class ShopMenu : MonoBehaviour {
 
     GUILayout.BeginArea(navArea);
     GUILayout.BeginHorizontal(GUILayout.Height(navArea.height));
-    if(GUILayout.Button("Units", navButtonStyles[0])) {
+    if(GUILayout.Button("Units", navButtonStyles[(int)SubMenu.Units])) {
       ChangeSubMenu(SubMenu.UnitSelection);
     }
-    if(GUILayout.Button("Upgrades", navButtonStyles[2])) {
+    if(GUILayout.Button("Upgrades", navButtonStyles[(int)SubMenu.Upgrades])) {
       ChangeSubMenu(SubMenu.Upgrades);
     }
-    if(GUILayout.Button("Treasury", navButtonStyles[3])) {
+    if(GUILayout.Button("Treasury", navButtonStyles[(int)SubMenu.Treasury])) {
       ChangeSubMenu(SubMenu.Treasury);
     }
     GUILayout.EndHorizontal();
@@ -117,8 +117,8 @@ public class ShopMenu : MonoBehaviour {
     submenu = nextMenu;
     for(int i = 0; i < navButtonStyles.Length; i++) {
       if(i == (int)submenu) {
-        if(i == 1) {
-          navButtonStyles[0] = skin.GetStyle("NavButtonSelected");
+        if(i == (int)SubMenu.UnitSelection) {
+          navButtonStyles[(int)SubMenu.Units] = skin.GetStyle("NavButtonSelected");
         }
         navButtonStyles[i] = skin.GetStyle("NavButtonSelected");
       } else {

@@ -327,7 +327,7 @@ public class UserProfile
             availableWeapons[i, 0] = true;
         }
 
-        usedSpecialPowers[0] = true;
+        usedSpecialPowers[(int)GuardType.Mercenary] = true;
     }
 
 
@@ -362,7 +362,7 @@ public class UserProfile
     {
         get
         {
-            return achievements[9];
+            return achievements[(int)Achievements.WeaponMaster];
         }
     }
 

@@ -49,9 +49,7 @@ public class ScreenFade : MonoBehaviour
         {
             normalizedTime += rate * Time.deltaTime;
 
-            float c = color.a;
-
-            Debug.Log("I got here" + c + rate + timer + normalizedTime);
+            Debug.Log("I got here" + color.a + rate + timer + normalizedTime);
             this.color.a = Mathf.Lerp(alpha, opacity, normalizedTime) * 0.5f;
             yield return null;
         }

@@ -342,7 +342,6 @@ public class XMenuTextComponent : MonoBehaviour
 	{
 		string retVal;
 		int correctedLastSpace;
-		int tlCharsPerLine;
 		int tlLastSpace;
 		
 		retVal = String.Empty;
@@ -355,7 +354,6 @@ public class XMenuTextComponent : MonoBehaviour
 		input += " ";
 		tlLastSpace = 0;
 		correctedLastSpace = 0;
-		tlCharsPerLine = 0;
 		int currentSpaceIndex = 0;
 		
 		while( tlLastSpace != -1 ) {

@@ -22,10 +22,10 @@ public class BTank : AGuardBehaviour
 					foreach(Unit u in guard.tower.EnemiesInRange) {
 						Creep c = u as Creep;
 						PathPosition endPoint = new PathPosition(c.Path.ToPoint);
-						float dist0 = Pathfinder.Instance.GetDistance(unit.motor.Position, endPoint);
-						float dist1 = Pathfinder.Instance.GetDistance(c.motor.Position, endPoint);
+						float guardDistance = Pathfinder.Instance.GetDistance(unit.motor.Position, endPoint);
+						float creepDistance = Pathfinder.Instance.GetDistance(c.motor.Position, endPoint);
 					
-						if(dist0 < dist1) {
+						if(guardDistance < creepDistance) {
 							BlockTarget(c);
 						}
 					}
@@ -134,10 +134,10 @@ public class BTank : AGuardBehaviour
 				Creep creep = u as Creep;
 				if(creep.Behaviour.State != BehaviourState.Blocked) {
 					PathPosition endPoint = new PathPosition(creep.Path.ToPoint);
-					float dist0 = Pathfinder.Instance.GetDistance(unit.motor.Position, endPoint);
-					float dist1 = Pathfinder.Instance.GetDistance(creep.motor.Position, endPoint);
-						Debug.Log("myDist: " + dist0 + " targetDist: " + dist1);
-					if(dist0 < dist1) {
+					float guardDistance = Pathfinder.Instance.GetDistance(unit.motor.Position, endPoint);
+					float creepDistance = Pathfinder.Instance.GetDistance(creep.motor.Position, endPoint);
+						Debug.Log("myDist: " + guardDistance + " targetDist: " + creepDistance);
+					if(guardDistance < creepDistance) {
 						return creep;	
 					}
 				}

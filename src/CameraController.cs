@@ -26,10 +26,10 @@ public class CameraController : MonoBehaviour
 
         float vFov = camera.fieldOfView * Mathf.Deg2Rad;
         float hFov = 2 * Mathf.Atan(Mathf.Tan(vFov / 2) * camera.aspect);
-        float hFov2 = Mathf.Rad2Deg * hFov;
+        float hFovDegrees = Mathf.Rad2Deg * hFov;
 
         // We are looking down on the level backdrop: camera.position - backdrop.center, but backdrops are not yet put in place
-        float maxDistanceX = Mathf.Abs(background.bounds.extents.x / Mathf.Tan(hFov2 / 2 * Mathf.Deg2Rad));
+        float maxDistanceX = Mathf.Abs(background.bounds.extents.x / Mathf.Tan(hFovDegrees / 2 * Mathf.Deg2Rad));
         float maxDistanceY = Mathf.Abs(background.bounds.extents.y / Mathf.Tan(camera.fov / 2 * Mathf.Deg2Rad));
         // choose the smaller value or else we won't fit the entire backdrop into the viewport
         maxDistance = Mathf.Min(maxDistanceX, maxDistanceY);
@@ -64,20 +64,20 @@ public class CameraController : MonoBehaviour
             transform.Translate(-delta);
         }
 
-        float delta2 = VXInput.pinchDelta;
+        float zoomDelta = VXInput.pinchDelta;
 
-        delta2 *= zoomSpeed;
+        zoomDelta *= zoomSpeed;
 
-        if (delta2 > 0)
+        if (zoomDelta > 0)
         {
-            delta2 = Mathf.Clamp(delta2, minZoomSpeed, maxZoomSpeed);
+            zoomDelta = Mathf.Clamp(zoomDelta, minZoomSpeed, maxZoomSpeed);
         }
-        else if (delta2 < 0)
+        else if (zoomDelta < 0)
         {
-            delta2 = Mathf.Clamp(delta2, -maxZoomSpeed, -minZoomSpeed);
+            zoomDelta = Mathf.Clamp(zoomDelta, -maxZoomSpeed, -minZoomSpeed);
         }
 
-        transform.Translate(delta2 * Vector3.forward);
+        transform.Translate(zoomDelta * Vector3.forward);
 
         Bounds backgroundBounds = background.bounds;
 

@@ -7,10 +7,10 @@ public static class GameObjectExtenstions
 		SetLayerRecursively(go.transform, layer);
 	}
 	
-	private static void SetLayerRecursively(Transform go, int layer)
+	private static void SetLayerRecursively(Transform transform, int layer)
 	{
-		go.gameObject.layer = layer;
-		foreach(Transform child in go)
+		transform.gameObject.layer = layer;
+		foreach(Transform child in transform)
 		{
 			SetLayerRecursively(child, layer);
 		}

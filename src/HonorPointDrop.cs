@@ -154,8 +154,8 @@ public class HonorPointDrop : APoolable
 	
 	protected override void Init()
 	{
-		var textbody = GetComponentInChildren<XSprite>();
-		textbody.enabled = true;
-		textbody.collider.enabled = true;
+		var dropSprite = GetComponentInChildren<XSprite>();
+		dropSprite.enabled = true;
+		dropSprite.collider.enabled = true;
 	}
 }

@@ -29,8 +29,8 @@ public class UnitMover : MonoBehaviour
 			}
 			else
 			{
-				float sl = Vector3.Distance(position.nextPathPoint.transform.position, position.prevPathPoint.transform.position);
-				position.NormalizedPosition = Vector3.Distance(transform.position, position.prevPathPoint.transform.position) / sl;
+				float segmentLength = Vector3.Distance(position.nextPathPoint.transform.position, position.prevPathPoint.transform.position);
+				position.NormalizedPosition = Vector3.Distance(transform.position, position.prevPathPoint.transform.position) / segmentLength;
 			}
 			return position;
 		}

@@ -157,9 +157,9 @@ public class XMenuController : MonoBehaviour
 		if ( Input.GetKeyDown( KeyCode.Escape ) ) {
 				
 			//choose the correct button to press
-			GameObject gameObject = GameObject.Find( "BackButton" );
-			if ( gameObject ) {
-				actionListener.ButtonPressed( gameObject.GetComponent<XMenuButton>() );
+			GameObject backButton = GameObject.Find( "BackButton" );
+			if ( backButton ) {
+				actionListener.ButtonPressed( backButton.GetComponent<XMenuButton>() );
 			}
 		}
 	}

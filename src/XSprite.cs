@@ -150,10 +150,10 @@ public class XSprite : MonoBehaviour
 		if ( scale.x != 0 && scale.y != 0 ) {
 			float curRatio = scale.x/scale.y;
 			
-			float ratio2 = ratio / curRatio;
+			float ratioCorrection = ratio / curRatio;
 			
 			Vector3 localScale = transform.localScale;
-			localScale.x *= ratio2;
+			localScale.x *= ratioCorrection;
 			transform.localScale = localScale;
 		}
 	}

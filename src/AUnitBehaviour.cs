@@ -67,11 +67,11 @@ public abstract class AUnitBehaviour : MonoBehaviour
 		
 		// if effect is poison, we must specify how much speed reduction we want to apply
 		if (damage.type == DamageType.Poison) {
-			BAssassin bla = this as BAssassin;
-			if (bla.isSpecialAttackActive) {
-				damage.poisonEffect = bla.specialSlowDown;
+			BAssassin assassin = this as BAssassin;
+			if (assassin.isSpecialAttackActive) {
+				damage.poisonEffect = assassin.specialSlowDown;
 			} else {
-				damage.poisonEffect = bla.slowDown;
+				damage.poisonEffect = assassin.slowDown;
 			}
 		}
 		
@@ -185,7 +185,7 @@ public abstract class AUnitBehaviour : MonoBehaviour
 			unit.Target = null;
 		}
 		motor.Stop ();
-		if (unit.unitType == UnitType.Guard && unit.model == 4) {
+		if (unit.unitType == UnitType.Guard && unit.model == (int)GuardType.Mage) {
 			state = BehaviourState.Idle;
 		} else {
 			state = BehaviourState.Patrol;
@@ -210,9 +210,9 @@ public abstract class AUnitBehaviour : MonoBehaviour
 		
 		PathPosition attackPosition, retreatPosition;
 		
-		ASubPath ownSubPath = (unit.Target as Creep).Path;
-		APath parentPath = ownSubPath.CurrentNode.List as APath;
-		ASubPath attackPath = parentPath.GetSubPath (ownSubPath.ToPoint, ownSubPath.FromPoint);
+		ASubPath targetSubPath = (unit.Target as Creep).Path;
+		APath parentPath = targetSubPath.CurrentNode.List as APath;
+		ASubPath attackPath = parentPath.GetSubPath (targetSubPath.ToPoint, targetSubPath.FromPoint);
 		
 		// check if final position is closer then the currentNode->FromPoint and initial directions are 
 		// different and switch directions

@@ -36,53 +36,53 @@ public class BMage : AGuardBehaviour
 	private Unit FindCreep (List<Unit> enemiesInRange)
 	{
 		Unit targetUnit = null;
-		List<Unit> belowHalf = new List<Unit> ();
+		List<Unit> toughest = new List<Unit> ();
 		foreach (Unit unit in enemiesInRange) {
 			if (targetUnit == null) {
 				targetUnit = unit;
-				belowHalf.Add (targetUnit);
+				toughest.Add (targetUnit);
 			} else {
 				if (unit.attackType == AttackType.Flying) {
 					if (targetUnit.attackType == AttackType.Flying) {
 						if (unit.defense > targetUnit.defense) {
 							targetUnit = unit;
-							belowHalf.Clear ();
-							belowHalf.Add (targetUnit);
+							toughest.Clear ();
+							toughest.Add (targetUnit);
 						} else if (unit.defense == targetUnit.defense) {
-							belowHalf.Add (unit);
+							toughest.Add (unit);
 						}
 					} else {
 						if (unit.defense * 1.25f > targetUnit.defense) {
 							targetUnit = unit;
-							belowHalf.Clear ();
-							belowHalf.Add (targetUnit);
+							toughest.Clear ();
+							toughest.Add (targetUnit);
 						} else if (unit.defense * 1.25f == targetUnit.defense) {
-							belowHalf.Add (unit);
+							toughest.Add (unit);
 						}
 					}
 				} else {
 					if (targetUnit.attackType == AttackType.Flying) {
 						if (unit.defense > targetUnit.defense * 1.25f) {
 							targetUnit = unit;
-							belowHalf.Clear ();
-							belowHalf.Add (targetUnit);
+							toughest.Clear ();
+							toughest.Add (targetUnit);
 						} else if (unit.defense == targetUnit.defense * 1.25f) {
-							belowHalf.Add (unit);
+							toughest.Add (unit);
 						}
 					} else {
 						if (unit.defense > targetUnit.defense) {
 							targetUnit = unit;
-							belowHalf.Clear ();
-							belowHalf.Add (targetUnit);
+							toughest.Clear ();
+							toughest.Add (targetUnit);
 						} else if (unit.defense == targetUnit.defense) {
-							belowHalf.Add (unit);
+							toughest.Add (unit);
 						}
 					}
 				}
 			}
 		}
-		if (belowHalf.Count > 0) {
-			return belowHalf [0];
+		if (toughest.Count > 0) {
+			return toughest [0];
 		}
 		return null;
 	}
@@ -127,8 +127,7 @@ public class BMage : AGuardBehaviour
 		switch (state) {
 		case BehaviourState.Idle:
 			//randomly switch between idle animations
-			float temp = UnityEngine.Random.value;
-			if (temp <= 0.1f)
+			if (UnityEngine.Random.value <= 0.1f)
 				animController.ForcePlay (AnimationName.idle2);
 			else
 				animController.ForcePlay (AnimationName.idle1);

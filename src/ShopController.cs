@@ -292,7 +292,7 @@ public partial class ShopController : AXMenuActionListener
                 GetComponent<BillingWrapper>().RateGame(GlobalSettings.appId);
                 profile.ratedGame = true;
                 profile.vp += GlobalSettings.rateGameBonus;
-                profile.achievements[7] = true;
+                profile.achievements[(int)Achievements.TheJudge] = true;
             }
             button.action = "deactivated";
             StartCoroutine(DelayedUpdatePointsDisplay(currentMenu,2));
@@ -533,8 +533,8 @@ public partial class ShopController : AXMenuActionListener
             profile.currentWeapons[(int)item.guardType] = item.level;
             SwitchDisplayedWeapon();
             UpdateSkillDisplay();
-            profile.achievements[9] = true;
-            profile.achievements[10] = profile.TheCollectorAchievement;
+            profile.achievements[(int)Achievements.WeaponMaster] = true;
+            profile.achievements[(int)Achievements.TheCollector] = profile.TheCollectorAchievement;
         }
         else if (item.type == ShopItemType.Skill)
         {
@@ -663,14 +663,14 @@ public partial class ShopController : AXMenuActionListener
                     text += diff + " DPS";
                     break;
                 case SkillType.Range:
-                    float diff2 = value.radius - prevValue.radius;
-                    diff2 = (float)Math.Round(diff2,2);
-                    text += diff2 + " Range";
+                    float diffRange = value.radius - prevValue.radius;
+                    diffRange = (float)Math.Round(diffRange,2);
+                    text += diffRange + " Range";
                     break;
                 case SkillType.Survivability:
-                    int diff3 = value.defense - prevValue.defense;
+                    int diffDefense = value.defense - prevValue.defense;
                     int diffHitpoints = value.hitpoints - prevValue.hitpoints;
-                    text += diffHitpoints + " HP\n" + diff3 + " Armor";
+                    text += diffHitpoints + " HP\n" + diffDefense + " Armor";
                     break;
             }
             
@@ -756,8 +756,8 @@ public partial class ShopController : AXMenuActionListener
     private void SwitchDisplayedTreasuryItem()
     {
         TreasuryItem[,] items = new TreasuryItem[2,3];
-        GameObject xpMenu = GameObject.Find("/TreasuryMenu/ItemBeltVP");
-        GameObject vpMenu = GameObject.Find("/TreasuryMenu/ItemBeltXP");
+        GameObject vpBelt = GameObject.Find("/TreasuryMenu/ItemBeltVP");
+        GameObject xpBelt = GameObject.Find("/TreasuryMenu/ItemBeltXP");
         
         selectedItemXP = ShopItemDatabase.TreasuryItems[TreasuryType.XPBonus][selectedItemIdXP];
         items[0,1] = selectedItemXP;
@@ -805,11 +805,11 @@ public partial class ShopController : AXMenuActionListener
         selectedItemXP = items[0,1];
         
         // set names of currently selected items
-        XMenuButton selectButton = vpMenu.transform.Find("LowerSelectButton").GetComponent<XMenuButton>();
+        XMenuButton selectButton = xpBelt.transform.Find("LowerSelectButton").GetComponent<XMenuButton>();
         selectButton.Text = "+"+selectedItemXP.xp + "XP";
         if (vpSelectButton == null)
         {
-            vpSelectButton = vpMenu.transform.Find("UpperSelectButton").GetComponent<XMenuButton>();
+            vpSelectButton = xpBelt.transform.Find("UpperSelectButton").GetComponent<XMenuButton>();
         }
         if (selectedItemVP.treasuryType != TreasuryType.VPToXP)
         {
@@ -834,7 +834,7 @@ public partial class ShopController : AXMenuActionListener
         
         for (int zeile = 0; zeile < items.GetLength(0); ++zeile)
         {
-            GameObject selectedMenu = zeile == 0 ? vpMenu : xpMenu;
+            GameObject selectedMenu = zeile == 0 ? xpBelt : vpBelt;
             for(int spalte = 0; spalte < items.GetLength(1); ++spalte)
             {
                 selectedMenu.transform.Find("ItemDisplay" + (spalte+1)).GetComponentInChildren<XMenuSwitchableTexture>().SwitchUVS(items[zeile,spalte].uvs);

@@ -232,13 +232,13 @@ public class Tutorial : MonoBehaviour
         // show musketeer wave
         if (state == State.ShowTapMusketeer)
         {
-            if (e.selection == 1)
+            if (e.selection == (int)GuardType.Musketeer)
             {
                 spawnZone.StartSpawning();
 
                 spawnZone.WaveFinished += HandleSpawnZoneWaveFinished;
                 towerSlot.RadialClosed -= HandleTowerSlotRadialMenuClosed;
-                Destroy((GameObject)arrow);
+                Destroy(arrow);
 
                 state = State.FirstWave;
                 DeactivateTower();
@@ -260,7 +260,7 @@ public class Tutorial : MonoBehaviour
                 spawningStarted = false;
 
                 towerSlot.RadialClosed -= HandleTowerSlotRadialMenuClosed;
-                Destroy((GameObject)arrow);
+                Destroy(arrow);
 
                 state = State.SecondWave;
                 DeactivateTower();
